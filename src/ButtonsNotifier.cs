@@ -285,12 +285,12 @@ public class ButtonsNotifier : MonoBehaviour
 		morebuttonstate = ToggleButtonStates.Closed;
 		SetPreferences();
 
-		// When returning for an online replay the music source is not fetched here, so audioS
-		// stays unassigned and the volume lines below rely on it having been set elsewhere.
+		// The music source is always fetched; it only starts playing when not returning for an
+		// online replay.
+		audio = GetComponents<AudioSource> ();
+		audioS = audio [0];
 		if (temp == 1) {
 		} else {
-			audio = GetComponents<AudioSource> ();
-			audioS = audio [0];
 			audioS.Play ();
 		}
 

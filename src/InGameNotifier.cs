@@ -664,11 +664,12 @@ public class InGameNotifier : MonoBehaviour
         {
             CurrentCar = PlayerCarsManager.ins.createMyCar();
         }
-        // Only the first entry of each loaded car stat list is used. It must parse as a float, or
-        // Begin throws.
-        CurrentCar.MaxSpeed = float.Parse(Shared.Instance.carVelocity[0]);
+        // The selected car's entry of each loaded car stat list is used. It must parse as a float,
+        // or Begin throws.
+        int selectedCar = int.Parse(PlayerPrefs.GetString("SelectedCar", "01")) - 1;
+        CurrentCar.MaxSpeed = float.Parse(Shared.Instance.carVelocity[selectedCar]);
 
-        CurrentCar.MaxSteer = float.Parse(Shared.Instance.carHandling[0]);
+        CurrentCar.MaxSteer = float.Parse(Shared.Instance.carHandling[selectedCar]);
 
         if (GameManager.instance.isMultiPlayerMode && !GameManager.instance.isFakeMultiPlayerGame)
         {
@@ -678,7 +679,7 @@ public class InGameNotifier : MonoBehaviour
         {
             CurrentCar.MinSpeed = 0.205f;
         }
-        CurrentCar.brakeValue = float.Parse(Shared.Instance.carBraking[0]);
+        CurrentCar.brakeValue = float.Parse(Shared.Instance.carBraking[selectedCar]);
         CurrentCar.distanceCovered = 0;
         elapsedTime = 0;
         if (!GameManager.instance.isMultiPlayerMode)
@@ -1043,6 +1044,7 @@ public class InGameNotifier : MonoBehaviour
         if (PlayerCarsManager.ins.isRaceStarted)
         {
             UpdateGUI();
+            updateEnemyCar();
             // Time spent at or above MaxSpeed adds to elapsedTime in spans. A span closes only
             // when speed drops, so a span still open at game over is not added.
             if (CurrentCar.velo >= CurrentCar.MaxSpeed && (!isFast))
@@ -1216,8 +1218,8 @@ public class InGameNotifier : MonoBehaviour
 
                         }
                     }
-                    // Rewards, the high score and leaderboard posting are computed only inside
-                    // this branch, so they run only when ads have not been removed.
+                    // Only the ad depends on ads not being removed; rewards, the high score and
+                    // leaderboard posting run for every player.
                     if (Shared.Instance.isRemoveAdsDone() == 0)
                     {
                         if (Chartboost.hasRewardedVideo(CBLocation.Default))
@@ -1229,6 +1231,7 @@ public class InGameNotifier : MonoBehaviour
                         {
                             interstitial.Show();
                         }
+                    }
                         pause.enabled = false;
                         cameraButton.enabled = false;
                         GameOverDistance.text = distance.text + " KM";
@@ -1343,7 +1346,6 @@ public class InGameNotifier : MonoBehaviour
                                 });
                             }
                         }
-                    }
                 }
             }
         }
@@ -1495,8 +1497,8 @@ IEnumerator horn()
         else if (CurrentCar.transform.position.x > 2.2696f && CurrentCar.transform.position.x < 3.7723f)
         { tempLane = 4; }
         else { tempLane = 0; }
-        // Modes 1, 2 and 4 search AICars, and mode 3 searches AICars2Way.
-        if (Shared.Instance.mode == 1 || Shared.Instance.mode == 2 || Shared.Instance.mode == 4)
+        // Modes 1, 3 and 4 search AICars, and mode 2 searches AICars2Way.
+        if (Shared.Instance.mode == 1 || Shared.Instance.mode == 3 || Shared.Instance.mode == 4)
         {
             for (int i = 0; i < AICars.Length; i++)
             {
@@ -1510,7 +1512,7 @@ IEnumerator horn()
                 }
             }
         }
-        if(Shared.Instance.mode == 3)
+        if(Shared.Instance.mode == 2)
         {
             for (int i = 0; i < AICars2Way.Length; i++)
             {
