@@ -38,9 +38,9 @@ namespace Example
         static readonly string[][] raceLayout =
         {
             new[] { "GameUI", "distance", "speed", "topSpeedLabel", "overtakeLabel", "count3", "count2", "count1", "go", "sp", "brake", "pause", "cameraButton", "labelTween", "labelTween2", "tweenPos1", "tweenPos2", "disablecontrol1", "disablecontrol2", "Ctrls[2]" },
-            new[] { "GameUI/healthPanel", "health" },
+            new[] { "GameUI/healthPanel*", "health" },
             new[] { "GameUI/timer", "timerLabel" },
-            new[] { "GameUI/scorePanel", "score" },
+            new[] { "GameUI/scorePanel*", "score" },
             new[] { "PauseScreen", "sound", "music", "control01", "control02" },
             new[] { "BlockControl" },
             new[] { "GameOverScreen", "GameOverDistance", "GameOverDistanceMoney", "totalSpeed", "totalSpeedMoney", "overtake", "overtakeMoney", "totalMoney", "totalHighscore", "TotalLabel", "replaybut" },
@@ -186,6 +186,7 @@ namespace Example
             notifier.hornAudio = Add<AudioSource>(Child("Horn", controller.transform, Vector3.zero));
             Lay(notifier, raceLayout, root.transform);
             notifier.GameUIObject = notifier.GameUI.gameObject;
+            notifier.health.text = "100";
             for (int row = 1; row <= 4; row++)
             {
                 Add<UILabel>(Child("Player_" + row + "_Name", notifier.MP_ScoreBoard.transform, new Vector3(-100, -60 * row, 0)));
