@@ -325,6 +325,7 @@ namespace Example
             if (rival)
             {
                 tcc.MaxSpeed = stockSpeed[number - 1];
+                tcc.MinSpeed = 0.205f;
                 Add<MultiPlayer_AiController>(car);
                 return car;
             }
