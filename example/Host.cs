@@ -195,9 +195,11 @@ namespace Example
             }
             foreach (TransformCarController car in UnityEngine.Object.FindObjectsOfType<TransformCarController>())
             {
-                s.AppendLine(string.Format("car {0} x={1:0.00} z={2:0.0} velo={3:0.000} health={4}{5}{6}", car.name, car.transform.position.x, car.transform.position.z, car.velo, car.health,
+                VehicleRenderers paint = car.GetComponent<VehicleRenderers>();
+                s.AppendLine(string.Format("car {0} x={1:0.00} z={2:0.0} velo={3:0.000} health={4}{5}{6}{7}", car.name, car.transform.position.x, car.transform.position.z, car.velo, car.health,
                     string.IsNullOrEmpty(car.playerPositionLabel.text) ? string.Empty : " position=" + car.playerPositionLabel.text,
-                    string.IsNullOrEmpty(car.playerNameLabel.text) ? string.Empty : " name=" + car.playerNameLabel.text));
+                    string.IsNullOrEmpty(car.playerNameLabel.text) ? string.Empty : " name=" + car.playerNameLabel.text,
+                    paint != null && paint.paint != null ? " paint=" + paint.paint.name : string.Empty));
             }
             foreach (TransformCarControllerAI car in UnityEngine.Object.FindObjectsOfType<TransformCarControllerAI>())
             {

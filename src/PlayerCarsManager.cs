@@ -30,18 +30,9 @@ public class PlayerCarsManager : MonoBehaviour
     private void Start()
     {
         // show the environment that Shared.env names, hide the rest
-        string env = Shared.Instance.env;
-        if (environments == null)
-        {
-            return;
-        }
         for (int i = 0; i < environments.Length; i++)
         {
-            if (environments[i] == null)
-            {
-                continue;
-            }
-            bool shown = environments[i].name == env;
+            bool shown = environments[i].name == Shared.Instance.env;
             environments[i].SetActive(shown);
             if (shown)
             {
@@ -52,11 +43,7 @@ public class PlayerCarsManager : MonoBehaviour
 
     private void Update()
     {
-        if (GameManager.instance == null || !GameManager.instance.isMultiPlayerMode || !isRaceStarted)
-        {
-            return;
-        }
-        if (activeEnvironment == null || segmentLength <= 0)
+        if (!GameManager.instance.isMultiPlayerMode || !isRaceStarted)
         {
             return;
         }
@@ -80,15 +67,15 @@ public class PlayerCarsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Creates the selected car: online through Photon in the lane the room gave, else from
-    /// Resources in lane 2.
+    /// Creates the selected car: online through Photon, in the lane the room gave (also against
+    /// the offline rival), else from Resources in lane 3, the right side of a two-way road.
     /// </summary>
     public TransformCarController createMyCar()
     {
         string carName = "Car" + PlayerPrefs.GetString("SelectedCar", "01");
         bool online = GameManager.instance.isMultiPlayerMode && !GameManager.instance.isFakeMultiPlayerGame;
 
-        int lane = online ? Mathf.Clamp(GameManager.instance.playerStartLane, 1, 4) : 2;
+        int lane = GameManager.instance.isMultiPlayerMode ? Mathf.Clamp(GameManager.instance.playerStartLane, 1, 4) : 3;
         // lane centres are -3, -1, 1, 3
         Vector3 pos = new Vector3(-5 + lane * 2, 0, 0);
 

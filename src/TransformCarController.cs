@@ -86,17 +86,11 @@ public class TransformCarController : MonoBehaviour
 
     public void setPlayerPositionOnCar(string position)
     {
-        if (playerPositionLabel != null)
-        {
-            playerPositionLabel.text = position;
-        }
+        playerPositionLabel.text = position;
     }
 
     public void setPlayerNameOnCar(string playerName)
     {
-        if (playerNameLabel != null)
-        {
-            playerNameLabel.text = playerName;
-        }
+        playerNameLabel.text = playerName;
     }
 }

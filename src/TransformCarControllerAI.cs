@@ -104,7 +104,7 @@ public class TransformCarControllerAI : MonoBehaviour
         return -5f + l * 2f;
     }
 
-    private static int LaneOf(float x)
+    internal static int LaneOf(float x)
     {
         if (x > -3.7723f && x < -2.2696f)
         {

@@ -13,27 +13,7 @@ public class TransformCarControllerAI2Way : MonoBehaviour
     // 1..4 from x, the bands InGameNotifier uses; 0 between lanes
     public int lane
     {
-        get
-        {
-            float x = transform.position.x;
-            if (x > -3.7723f && x < -2.2696f)
-            {
-                return 1;
-            }
-            if (x > -2.0485f && x < -0.165f)
-            {
-                return 2;
-            }
-            if (x > 0.165f && x < 2.0485f)
-            {
-                return 3;
-            }
-            if (x > 2.2696f && x < 3.7723f)
-            {
-                return 4;
-            }
-            return 0;
-        }
+        get { return TransformCarControllerAI.LaneOf(transform.position.x); }
     }
 
     public void Move(float steer, float accel)

@@ -29,10 +29,6 @@ public class UnityThread : MonoBehaviour
     // Safe from any thread.
     public static void executeInUpdate(Action action)
     {
-        if (action == null)
-        {
-            return;
-        }
         lock (actionQueue)
         {
             actionQueue.Add(action);
@@ -55,14 +51,7 @@ public class UnityThread : MonoBehaviour
 
         for (int i = 0; i < actionCopy.Count; i++)
         {
-            try
-            {
-                actionCopy[i]();
-            }
-            catch (Exception e)
-            {
-                Debug.LogError(e.GetType().Name + ": " + e.Message);
-            }
+            actionCopy[i]();
         }
         actionCopy.Clear();
     }

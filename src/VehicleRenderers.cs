@@ -10,23 +10,7 @@ public class VehicleRenderers : MonoBehaviour
 
     private void Start()
     {
-        string car = PlayerPrefs.GetString("SelectedCar", "01");
-        int index;
-        if (!int.TryParse(PlayerPrefs.GetString("SelectedColor", "0"), out index))
-        {
-            index = 0;
-        }
-
-        Sprite[] paints = Resources.LoadAll<Sprite>(car);
-        if (paints == null || paints.Length == 0)
-        {
-            return;
-        }
-        // a paint index from another car with more paints falls back to the first
-        if (index < 0 || index >= paints.Length)
-        {
-            index = 0;
-        }
-        paint = paints[index];
+        Sprite[] paints = Resources.LoadAll<Sprite>(PlayerPrefs.GetString("SelectedCar", "01"));
+        paint = paints[int.Parse(PlayerPrefs.GetString("SelectedColor", "0"))];
     }
 }
