@@ -23,6 +23,17 @@ namespace Example
             { "OnChangeCameraClick", "cameraButton" },
         };
 
+        // The popup each answer sits on: a hidden popup takes no tap.
+        static readonly Dictionary<string, string> popups = new Dictionary<string, string>
+        {
+            { "popupYesClicked", "popup" },
+            { "popup2YesClicked", "popup2" },
+            { "onLevelPopupYes", "popupLevel" },
+            { "onDifficultyPopupYes", "popupDifficulty" },
+            { "onpopuprewardedyes", "popuprewardedad" },
+            { "PopupYesClick", "popup" },
+        };
+
         public Host()
         {
             Engine.Reset();
@@ -101,6 +112,12 @@ namespace Example
                         Console.WriteLine(buttonName + " is disabled");
                         return;
                     }
+                }
+                string popupName;
+                if (popups.TryGetValue(method, out popupName) && !Visible((UIPanel)script.GetType().GetField(popupName).GetValue(script)))
+                {
+                    Console.WriteLine(popupName + " is not shown");
+                    return;
                 }
                 try
                 {
@@ -196,10 +213,11 @@ namespace Example
             foreach (TransformCarController car in UnityEngine.Object.FindObjectsOfType<TransformCarController>())
             {
                 VehicleRenderers paint = car.GetComponent<VehicleRenderers>();
-                s.AppendLine(string.Format("car {0} x={1:0.00} z={2:0.0} velo={3:0.000} health={4}{5}{6}{7}", car.name, car.transform.position.x, car.transform.position.z, car.velo, car.health,
+                s.Append(string.Format("car {0} x={1:0.00} z={2:0.0} velo={3:0.000} health={4}{5}{6}{7}", car.name, car.transform.position.x, car.transform.position.z, car.velo, car.health,
                     string.IsNullOrEmpty(car.playerPositionLabel.text) ? string.Empty : " position=" + car.playerPositionLabel.text,
                     string.IsNullOrEmpty(car.playerNameLabel.text) ? string.Empty : " name=" + car.playerNameLabel.text,
-                    paint != null && paint.paint != null ? " paint=" + paint.paint.name : string.Empty));
+                    paint != null && paint.paint != null ? " paint=" + paint.paint.name : string.Empty)
+                    + (car.GetComponentInChildren<Renderer>() != null && car.GetComponentInChildren<Renderer>().enabled ? " brakelight" : string.Empty) + Environment.NewLine);
             }
             foreach (TransformCarControllerAI car in UnityEngine.Object.FindObjectsOfType<TransformCarControllerAI>())
             {
