@@ -286,65 +286,36 @@ public class PhotonStream
 
     public void Serialize(ref Vector3 value)
     {
-        if (write)
-        {
-            data.Add(value);
-        }
-        else
-        {
-            object next = ReceiveNext();
-            if (next != null)
-            {
-                value = (Vector3)next;
-            }
-        }
+        Pass(ref value);
     }
 
     public void Serialize(ref Quaternion value)
     {
-        if (write)
-        {
-            data.Add(value);
-        }
-        else
-        {
-            object next = ReceiveNext();
-            if (next != null)
-            {
-                value = (Quaternion)next;
-            }
-        }
+        Pass(ref value);
     }
 
     public void Serialize(ref float value)
     {
-        if (write)
-        {
-            data.Add(value);
-        }
-        else
-        {
-            object next = ReceiveNext();
-            if (next != null)
-            {
-                value = Convert.ToSingle(next);
-            }
-        }
+        Pass(ref value);
     }
 
     public void Serialize(ref int value)
     {
+        Pass(ref value);
+    }
+
+    // Writing appends the value; reading replaces it with the next one sent.
+    void Pass<T>(ref T value)
+    {
         if (write)
         {
             data.Add(value);
+            return;
         }
-        else
+        object next = ReceiveNext();
+        if (next != null)
         {
-            object next = ReceiveNext();
-            if (next != null)
-            {
-                value = Convert.ToInt32(next);
-            }
+            value = next is T ? (T)next : (T)Convert.ChangeType(next, typeof(T));
         }
     }
 
