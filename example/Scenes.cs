@@ -266,7 +266,7 @@ namespace Example
                 car.tag = "CarsOp";
                 car.transform.rotation = Quaternion.Euler(0, 180, 0);
             }
-            Box<BoxCollider>(car, new Vector3(1, 1, 3));
+            Box<BoxCollider>(car, new Vector3(1, 2, 3));
             TDriver driver = Add<TDriver>(car);
             CarAIControl oneWay = driver as CarAIControl;
             if (oneWay != null)
@@ -308,7 +308,7 @@ namespace Example
         {
             GameObject car = new GameObject("Car0" + number + (rival ? "_Ai" : string.Empty));
             Add<Rigidbody>(car);
-            Box<MeshCollider>(car, new Vector3(1, 1, 3));
+            Box<MeshCollider>(car, new Vector3(1, 2, 3));
             CarUserControl control = Add<CarUserControl>(car);
             control.isAiCar = rival;
             TransformCarController tcc = car.GetComponent<TransformCarController>();
@@ -350,7 +350,7 @@ namespace Example
         static GameObject BuildTrafficPrefab(int number)
         {
             GameObject car = new GameObject("AICar0" + number);
-            Box<BoxCollider>(car, new Vector3(1, 1, 3));
+            Box<BoxCollider>(car, new Vector3(1, 2, 3));
             Add<TransformCarControllerAI>(car);
             Add<PhotonView>(car);
             Wheels(car, false);

@@ -69,11 +69,14 @@ public class PhotonView : MonoBehaviour
         {
             parameters = new object[0];
         }
+        // As PUN: an RPC is only sent, and run, from inside a room.
         bool inRoom = PhotonNetwork.inRoom;
-        if (inRoom)
+        if (!inRoom)
         {
-            PhotonServer.RecordRpc(this, methodName, target, parameters);
+            Debug.LogError("RPC " + methodName + " not sent: not in a room");
+            return;
         }
+        PhotonServer.RecordRpc(this, methodName, target, parameters);
 
         bool runHere;
         switch (target)
@@ -85,7 +88,7 @@ public class PhotonView : MonoBehaviour
                 runHere = true;
                 break;
             case PhotonTargets.MasterClient:
-                runHere = !inRoom || PhotonNetwork.isMasterClient;
+                runHere = PhotonNetwork.isMasterClient;
                 break;
             default:
                 runHere = false;
