@@ -17,11 +17,18 @@ namespace Tests
         // Everything the scripts printed since the last Launch.
         public static readonly StringBuilder Log = new StringBuilder();
 
+        static string file;
+
         // Launches at the main menu with a new PlayerPrefs file holding the given saved values,
         // each "key type value" (type i, f or s; the value may hold spaces).
         public static Host Launch(params string[] prefs)
         {
-            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
+            // The previous test's saved state goes; each test has its own.
+            if (file != null)
+            {
+                File.Delete(file);
+            }
+            file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
             File.WriteAllLines(file, prefs.Select(p => string.Join("\t", p.Split(new[] { ' ' }, 3))));
             Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", file);
             Log.Clear();
