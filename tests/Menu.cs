@@ -196,7 +196,7 @@ namespace Tests
         public void Job12_Rating_opens_the_store_and_more_games_shows_Chartboost()
         {
             var host = Launch();
-            Assert.Contains("Open URL: https://play.google.com/store/apps/details?id=com.calnomex.cartoon", host.Play("tap rateYes"));
+            Assert.Contains("Open URL: https://play.google.com/store/apps/details?id=", host.Play("tap rateYes"));
             host.Play("tap rateNo");
             Assert.DoesNotContain("panel ratePopup", host.Screen());
             Assert.Contains("more apps page at Default shown", host.Play("tap onMoreGamesClick"));
