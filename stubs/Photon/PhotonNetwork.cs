@@ -151,12 +151,7 @@ public static class PhotonNetwork
         }
         bool wasInRoom = currentRoom != null;
         PhotonServer.LeaveLocal();
-        session++;
-        isConnected = false;
-        connecting = false;
-        lobby = false;
-        joining = false;
-        currentRoom = null;
+        Drop();
         if (wasInRoom)
         {
             QueueCallback(false, null, "OnLeftRoom");
@@ -396,16 +391,22 @@ public static class PhotonNetwork
         }
     }
 
-    // Back to a fresh, disconnected client with nothing pending (PhotonServer.Reset).
-    internal static void ResetClient()
+    // Out of the connection: what is still queued for it is not delivered.
+    static void Drop()
     {
-        callbacks.Clear();
         session++;
         isConnected = false;
         connecting = false;
         lobby = false;
         joining = false;
         currentRoom = null;
+    }
+
+    // Back to a fresh, disconnected client with nothing pending (PhotonServer.Reset).
+    internal static void ResetClient()
+    {
+        callbacks.Clear();
+        Drop();
         localPlayer = new PhotonPlayer(true, -1, "");
         gameVersion = null;
         autoJoinLobby = true;
