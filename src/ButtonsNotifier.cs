@@ -386,6 +386,7 @@ public class ButtonsNotifier : MonoBehaviour
 		}
 
 		currentColor=0;
+		PlayerPrefs.SetString("SelectedColor","0");
 
 		Shared.Instance.loadCarColor(currentCar.ToString());
 
@@ -727,8 +728,7 @@ public class ButtonsNotifier : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Chartboost events are static, so handlers are attached per enable; OnDisable detaches only
-	/// the rewarded-complete handler, so the others stay attached.
+	/// Chartboost events are static, so handlers are attached per enable and detached per disable.
 	/// </summary>
 	void OnEnable()
 	{
@@ -847,6 +847,19 @@ public class ButtonsNotifier : MonoBehaviour
 	void OnDisable()
 	{
 		Chartboost.didCompleteRewardedVideo -= didCompleteRewardedVideo;
+		Chartboost.didDismissRewardedVideo -= didDismissRewardedVideo;
+		Chartboost.didCloseRewardedVideo -= didCloseRewardedVideo;
+		Chartboost.didClickRewardedVideo -= didClickRewardedVideo;
+
+		Chartboost.didFailToLoadMoreApps -= didFailToLoadMoreApps;
+		Chartboost.didDismissMoreApps -= didDismissMoreApps;
+		Chartboost.didCloseMoreApps -= didCloseMoreApps;
+
+		Chartboost.didDismissInterstitial -= didDismissInterstitial;
+		Chartboost.didCloseInterstitial -= didCloseInterstitial;
+		Chartboost.didClickInterstitial -= didClickInterstitial;
+
+		Chartboost.didDisplayInterstitial -= didDisplayInterstitial;
 	}
 
 	public void onLeaderBoard(){
@@ -1630,6 +1643,8 @@ public class ButtonsNotifier : MonoBehaviour
 			loadingPanel.alpha = 1;
 			Shared.Instance.env = "02";
 
+			GameManager.instance.isMultiPlayerMode = false;
+
 			if(interstitial.IsLoaded()){
 				interstitial.Destroy();
 			}
@@ -1656,6 +1671,8 @@ public class ButtonsNotifier : MonoBehaviour
 			Time.timeScale = 1;
 			loadingPanel.alpha = 1;
 			Shared.Instance.env = "03";
+
+			GameManager.instance.isMultiPlayerMode = false;
 
 			if(interstitial.IsLoaded()){
 				interstitial.Destroy();
@@ -2215,8 +2232,8 @@ public class ButtonsNotifier : MonoBehaviour
 	public void popupYesClicked(){
 
 		// Car price and colour price are read first; if the car is locked and affordable the car
-		// is bought, otherwise a locked colour is bought if affordable, else the cash screen
-		// opens.
+		// is bought, otherwise a locked colour of an owned car is bought if affordable, else the
+		// cash screen opens.
 		float temp = float.Parse(Shared.Instance.carLocked[currentCar-1]);
 
 		Shared.Instance.loadCarColor(currentCar.ToString()) ;
@@ -2252,7 +2269,7 @@ public class ButtonsNotifier : MonoBehaviour
 			carPowerUps();
 
 		}
-		else if(PlayerPrefs.GetInt ("coins1",5000) >= temp2 && float.Parse(Shared.Instance.carColor[currentColor])>0){
+		else if(temp == 0 && PlayerPrefs.GetInt ("coins1",5000) >= temp2 && float.Parse(Shared.Instance.carColor[currentColor])>0){
 
 			Shared.Instance.carColor[currentColor] = "0";
 

@@ -1374,11 +1374,15 @@ public class InGameNotifier : MonoBehaviour
         }
     }
 
+    float pausedTimeScale = 1;
+
     /// <summary>
-    /// Freezes the game and syncs the toggle sprites with the current states.
+    /// Freezes the game, keeping the scale to resume at, and syncs the toggle sprites with the
+    /// current states.
     /// </summary>
     public void OnPauseClick()
     {
+        pausedTimeScale = Time.timeScale;
         Time.timeScale = 0;
         PauseScreen.alpha = 1;
         if (soundstate == InGameNotifier.ToggleButtonStates.Closed)
@@ -1412,7 +1416,7 @@ public class InGameNotifier : MonoBehaviour
         else
         {
             PauseScreen.alpha = 0;
-            Time.timeScale = 1;
+            Time.timeScale = pausedTimeScale;
         }
     }
     /// <summary>
@@ -1567,6 +1571,7 @@ IEnumerator horn()
         {
             interstitial.Destroy();
         }
+        Time.timeScale = 1;
         Application.LoadLevelAsync(0);
     }
     public void PopupYesClick()
@@ -1585,6 +1590,7 @@ IEnumerator horn()
         {
             interstitial.Destroy();
         }
+        Time.timeScale = 1;
         Application.LoadLevelAsync(0);
     }
     public void PopupNoClick()
