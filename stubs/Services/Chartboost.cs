@@ -1,7 +1,9 @@
-// Stand-in for the Chartboost SDK: caching marks an ad kind ready at a location, showing raises the
-// events at once and uses the cache up. Nothing is fetched or drawn.
+// Stand-in for the Chartboost SDK: caching marks an ad kind ready at a location a few seconds after
+// the request, as a fetch takes; showing raises the events at once and uses the cache up. Nothing
+// is fetched or drawn.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace ChartboostSDK
@@ -34,9 +36,14 @@ namespace ChartboostSDK
 
     public static class Chartboost
     {
-        private static readonly HashSet<string> rewardedVideos = new HashSet<string>();
+        // The seconds a requested ad takes to arrive.
+        private const float FetchTime = 2.5f;
+
+        // Each location's requested ads, with the time each arrives (or arrived).
+        private static readonly Dictionary<string, float> rewardedVideos = new Dictionary<string, float>();
         private static readonly HashSet<string> interstitials = new HashSet<string>();
-        private static readonly HashSet<string> moreApps = new HashSet<string>();
+        private static readonly Dictionary<string, float> moreApps = new Dictionary<string, float>();
+        private static readonly List<CBLocation> fetching = new List<CBLocation>();
 
         public static event Action<CBLocation> didCacheRewardedVideo;
         public static event Action<CBLocation, CBImpressionError> didFailToLoadRewardedVideo;
@@ -56,8 +63,10 @@ namespace ChartboostSDK
 
         public static void cacheRewardedVideo(CBLocation location)
         {
-            rewardedVideos.Add(location.ToString());
-            Raise(didCacheRewardedVideo, location);
+            if (Request(rewardedVideos, location))
+            {
+                fetching.Add(location);
+            }
         }
 
         public static void cacheInterstitial(CBLocation location)
@@ -67,23 +76,50 @@ namespace ChartboostSDK
 
         public static void cacheMoreApps(CBLocation location)
         {
-            moreApps.Add(location.ToString());
+            Request(moreApps, location);
         }
 
         public static bool hasRewardedVideo(CBLocation location)
         {
-            return rewardedVideos.Contains(location.ToString());
+            return Arrived(rewardedVideos, location);
         }
 
         public static bool hasMoreApps(CBLocation location)
         {
-            return moreApps.Contains(location.ToString());
+            return Arrived(moreApps, location);
+        }
+
+        // A request while one is on its way or cached changes nothing.
+        private static bool Request(Dictionary<string, float> cache, CBLocation location)
+        {
+            if (cache.ContainsKey(location.ToString()))
+            {
+                return false;
+            }
+            cache[location.ToString()] = Time.realtimeSinceStartup + FetchTime;
+            return true;
+        }
+
+        private static bool Arrived(Dictionary<string, float> cache, CBLocation location)
+        {
+            float at;
+            return cache.TryGetValue(location.ToString(), out at) && Time.realtimeSinceStartup >= at;
+        }
+
+        // Called by the engine each frame: tells of each rewarded video that has arrived.
+        internal static void Update()
+        {
+            foreach (CBLocation location in fetching.Where(hasRewardedVideo).ToList())
+            {
+                fetching.Remove(location);
+                Raise(didCacheRewardedVideo, location);
+            }
         }
 
         // The cache is used up before the events, so a handler may cache the next one.
         public static void showRewardedVideo(CBLocation location)
         {
-            if (!rewardedVideos.Remove(location.ToString()))
+            if (!hasRewardedVideo(location) || !rewardedVideos.Remove(location.ToString()))
             {
                 Raise(didFailToLoadRewardedVideo, location, CBImpressionError.NoAdFound);
                 return;
@@ -95,7 +131,7 @@ namespace ChartboostSDK
 
         public static void showMoreApps(CBLocation location)
         {
-            if (!moreApps.Remove(location.ToString()))
+            if (!hasMoreApps(location) || !moreApps.Remove(location.ToString()))
             {
                 Raise(didFailToLoadMoreApps, location, CBImpressionError.NoAdFound);
                 return;
@@ -110,6 +146,7 @@ namespace ChartboostSDK
             rewardedVideos.Clear();
             interstitials.Clear();
             moreApps.Clear();
+            fetching.Clear();
             didCacheRewardedVideo = null;
             didFailToLoadRewardedVideo = null;
             didCompleteRewardedVideo = null;

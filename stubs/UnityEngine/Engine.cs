@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine's player loop, for the host in example/: scenes built in code,
 // Unity's message order (every Awake and OnEnable before any Start, Start before the first Update,
 // FixedUpdate in 0.02 s steps of scaled time, Update, coroutines and invokes, LateUpdate), scene
-// loading with DontDestroyOnLoad, and a plain box-overlap physics step. Single-threaded, 60 frames
-// a simulated second.
+// loading a frame after it is asked, with DontDestroyOnLoad, and a plain box-overlap physics step.
+// Single-threaded, 60 frames a simulated second.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,6 +26,7 @@ namespace UnityEngine
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         static int pendingScene = -1;
         static AsyncOperation pendingLoad;
+        static int requestFrame;
         static float fixedClock;
 
         internal static int loadedLevel = -1;
@@ -107,7 +108,8 @@ namespace UnityEngine
 
         public static void Step()
         {
-            if (pendingScene >= 0)
+            // As in Unity, the old scene runs one more frame after an asynchronous load is asked.
+            if (pendingScene >= 0 && Time.frameCount > requestFrame)
             {
                 DoLoad();
             }
@@ -135,6 +137,7 @@ namespace UnityEngine
             {
                 Send(mb, "Update");
             }
+            ChartboostSDK.Chartboost.Update();
             RunInvokes();
             RunRoutines();
             foreach (MonoBehaviour mb in Running())
@@ -454,6 +457,7 @@ namespace UnityEngine
         internal static AsyncOperation RequestLoad(int index)
         {
             pendingScene = index;
+            requestFrame = Time.frameCount;
             pendingLoad = new AsyncOperation();
             return pendingLoad;
         }
