@@ -213,11 +213,13 @@ namespace Example
             foreach (TransformCarController car in UnityEngine.Object.FindObjectsOfType<TransformCarController>())
             {
                 VehicleRenderers paint = car.GetComponent<VehicleRenderers>();
+                GUIText gui = car.GetComponent<GUIText>();
                 s.Append(string.Format("car {0} x={1:0.00} z={2:0.0} velo={3:0.000} health={4}{5}{6}{7}", car.name, car.transform.position.x, car.transform.position.z, car.velo, car.health,
                     string.IsNullOrEmpty(car.playerPositionLabel.text) ? string.Empty : " position=" + car.playerPositionLabel.text,
                     string.IsNullOrEmpty(car.playerNameLabel.text) ? string.Empty : " name=" + car.playerNameLabel.text,
                     paint != null && paint.paint != null ? " paint=" + paint.paint.name : string.Empty)
-                    + (car.GetComponentInChildren<Renderer>() != null && car.GetComponentInChildren<Renderer>().enabled ? " brakelight" : string.Empty) + Environment.NewLine);
+                    + (car.GetComponentInChildren<Renderer>() != null && car.GetComponentInChildren<Renderer>().enabled ? " brakelight" : string.Empty)
+                    + (gui != null && gui.text != string.Empty ? " gui: " + string.Join(", ", gui.text.Split('\n').Select(l => l.Trim())) : string.Empty) + Environment.NewLine);
             }
             foreach (TransformCarControllerAI car in UnityEngine.Object.FindObjectsOfType<TransformCarControllerAI>())
             {

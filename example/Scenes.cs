@@ -16,21 +16,23 @@ namespace Example
         static readonly float[] stockSpeed = { 0.45f, 0.5f, 0.55f, 0.6f, 0.65f, 0.7f, 0.75f };
 
         // Panels of the menu, the widgets each holds (fields of ButtonsNotifier), "name[n]" for an
-        // array of n; a panel "A/B" lies inside panel A. Panels marked * start visible.
+        // array of n; a panel "A/B" lies inside panel A. Panels marked * start visible. The coins
+        // cashAmount shows lie over the backdrop of every screen; l1..l4, which only a paid store
+        // refreshes, are on its popup.
         static readonly string[][] menuLayout =
         {
-            new[] { "Background*", "bg" },
-            new[] { "MainMenu*", "cashAmount", "l1", "Facebook", "Rating", "NoAds", "Restore", "MoreButtons", "adsButton", "AdsBt", "unlockBt", "multiplierBt", "unlockAll" },
+            new[] { "Background*", "bg", "cashAmount" },
+            new[] { "MainMenu*", "Facebook", "Rating", "NoAds", "Restore", "MoreButtons", "adsButton", "AdsBt", "unlockBt", "multiplierBt", "unlockAll" },
             new[] { "Settings", "sound", "replay", "music", "control01", "control02" },
-            new[] { "CarSelection", "selectedCar", "l2", "nextBt", "powerUpLabel1", "powerUpLabel2", "powerUpLabel3", "powerUp1Bt", "powerUp2Bt", "powerUp3Bt", "speedBar[3]", "handlingBar[3]", "brakingBar[3]" },
+            new[] { "CarSelection", "selectedCar", "nextBt", "powerUpLabel1", "powerUpLabel2", "powerUpLabel3", "powerUp1Bt", "powerUp2Bt", "powerUp3Bt", "speedBar[3]", "handlingBar[3]", "brakingBar[3]" },
             new[] { "CarSelection/carLock", "carLockLabel" },
-            new[] { "GameMode", "cashAmtMode", "l3", "errorConnectionMsg" },
+            new[] { "GameMode", "cashAmtMode", "errorConnectionMsg" },
             new[] { "DifficultySelection", "cashAmtDifficulty", "DifficultyHardLocked", "DifficultyInsaneLocked" },
-            new[] { "LevelSelection", "cashAmtLevel", "l4", "level2Locked", "level3Locked" },
+            new[] { "LevelSelection", "cashAmtLevel", "level2Locked", "level3Locked" },
             new[] { "BuyCashSelection", "cashAmtShop" },
             new[] { "RewardsScreen", "RewardTimeLeft", "DayRewards[5]" },
             new[] { "enterNamePanel", "inputName" },
-            new[] { "popupInapp", "inAppYes", "inAppNo" },
+            new[] { "popupInapp", "inAppYes", "inAppNo", "l1", "l2", "l3", "l4" },
             new[] { "ratePopup" }, new[] { "Noadsavail" }, new[] { "restoredpopup" }, new[] { "loadingPanel" },
             new[] { "popupLevel" }, new[] { "popupDifficulty" }, new[] { "popuprewardedad" }, new[] { "popup" }, new[] { "popup2" },
         };
@@ -185,6 +187,10 @@ namespace Example
             notifier.googleAnalytics = Add<GoogleAnalyticsV4>(controller);
             notifier.hornAudio = Add<AudioSource>(Child("Horn", controller.transform, Vector3.zero));
             Lay(notifier, raceLayout, root.transform);
+            notifier.count3.text = "3";
+            notifier.count2.text = "2";
+            notifier.count1.text = "1";
+            notifier.go.text = "GO";
             notifier.GameUIObject = notifier.GameUI.gameObject;
             notifier.health.text = "100";
             for (int row = 1; row <= 4; row++)
