@@ -13,8 +13,9 @@ namespace Tests
         [Fact]
         public void Job01_Launch_shows_the_saved_state_and_starts_the_services()
         {
-            var host = Launch("coins1 i 400", "Sound s OFF", "gameLaunch i 1");
+            var host = Launch("coins1 i 400", "Sound s OFF", "gameLaunch i 1", "SelectedColor s 1");
             Assert.Equal("5400", host.Label("cashAmount"));
+            Assert.Equal("0", PlayerPrefs.GetString("SelectedColor"));
             Assert.Equal(0f, AudioListener.volume);
             Assert.Equal("01/01", Game.Menu.selectedCar.sprite2D.name);
             Assert.Equal(1f, Game.Menu.level2Locked.alpha);
@@ -22,6 +23,7 @@ namespace Tests
             Assert.Equal(0, PlayerPrefs.GetInt("gameLaunch", -1));
             Assert.Contains("Google Ad Loaded", Log.ToString());
             Assert.Contains("Facebook: app activated", Log.ToString());
+            host.Play("wait 3");
             Assert.True(Chartboost.hasRewardedVideo(CBLocation.Default));
 
             host.Play("tap OnRaceClick", "tap onCarChangeLeft", "tap carUnlockClicked", "tap popupYesClicked",
@@ -56,10 +58,12 @@ namespace Tests
             var open = host.Screen();
             Assert.Contains("sprite Rating", open);
             Assert.Contains("sprite NoAds", open);
-            Assert.Contains("sprite Facebook", open);
+            Assert.DoesNotContain("sprite Facebook", open);
             Assert.Equal(-1f, Game.Menu.MoreButtons.transform.up.y, 2);
             host.Play("tap OnMoreButtonsClick", "wait 0.3");
             Assert.DoesNotContain("sprite Rating", host.Screen());
+            host.Play("wait 3", "tap OnMoreButtonsClick", "wait 0.3");
+            Assert.Contains("sprite Facebook", host.Screen());
         }
 
         [Fact]
@@ -87,14 +91,15 @@ namespace Tests
         [Fact]
         public void Job05_Buying_asks_first_and_sends_the_short_of_coins_to_the_cash_screen()
         {
-            var host = Launch();
-            host.Play("tap OnRaceClick", "tap onCarChangeRight", "tap carUnlockClicked");
+            var host = Launch("coins1 i 1500");
+            host.Play("tap OnRaceClick", "tap onCarChangeRight", "tap onCarPaintChangeLeft", "tap carUnlockClicked");
             Assert.Contains("panel popup", host.Screen());
             host.Play("tap popupNoClicked");
             Assert.DoesNotContain("panel popup", host.Screen());
             host.Play("tap carUnlockClicked", "tap popupYesClicked");
             Assert.Contains("panel BuyCashSelection", host.Screen());
-            Assert.Equal(5000, PlayerPrefs.GetInt("coins1", 5000));
+            Assert.Equal(1500, PlayerPrefs.GetInt("coins1"));
+            Assert.Equal("", PlayerPrefs.GetString("CarColor7"));
             host.Play("tap OnBuyCashBackClick");
             Assert.Contains("panel CarSelection", host.Screen());
         }
@@ -155,15 +160,17 @@ namespace Tests
         public void Job09_Free_coins_from_the_Chartboost_video_and_the_AdMob_offer()
         {
             var host = Launch();
-            host.Play("tap showRewardVideo");
+            host.Play("wait 3", "tap showRewardVideo");
             Assert.Equal("5100", host.Label("cashAmount"));
-            // Chartboost's video is cached again after each show, so the AdMob offer never opens
-            // here; its answer is called as the popup would.
-            Assert.Contains("popuprewardedad is not shown", host.Play("tap onpopuprewardedyes"));
-            Game.Menu.onpopuprewardedyes();
-            host.Play("wait 0.1");
+            host.Play("tap showRewardVideo");
+            Assert.Contains("panel popuprewardedad", host.Screen());
+            host.Play("tap onpopuprewardedyes", "wait 0.1");
             Assert.Equal("5200", host.Label("cashAmount"));
             Assert.Equal(2, PlayerPrefs.GetInt("AdsWatched"));
+            host.Play("tap showRewardVideo");
+            Assert.Contains("panel Noadsavail", host.Screen());
+            host.Play("wait 3.1");
+            Assert.DoesNotContain("panel Noadsavail", host.Screen());
         }
 
         [Theory]
@@ -176,7 +183,7 @@ namespace Tests
             {
                 Shared.Instance.removeAdsDone(1);
             }
-            string log = host.Play("tap OnRaceClick", "wait 0.1", "tap OnCarSelectionNextClick", "wait 0.1");
+            string log = host.Play("wait 3", "tap OnRaceClick", "wait 0.1", "tap OnCarSelectionNextClick", "wait 0.1");
             Assert.Equal(shown, PlayerPrefs.GetInt("AdsOpened"));
             Assert.Equal(shown, PlayerPrefs.GetInt("AdsClosed"));
             Assert.Equal(removed, !log.Contains("Non Rewarded Ad / 1 Ads opened"));
@@ -199,7 +206,7 @@ namespace Tests
             Assert.Contains("Open URL: https://play.google.com/store/apps/details?id=", host.Play("tap rateYes"));
             host.Play("tap rateNo");
             Assert.DoesNotContain("panel ratePopup", host.Screen());
-            Assert.Contains("more apps page at Default shown", host.Play("tap onMoreGamesClick"));
+            Assert.Contains("more apps page at Default shown", host.Play("wait 3", "tap onMoreGamesClick"));
         }
 
         [Fact]
@@ -211,7 +218,7 @@ namespace Tests
             Assert.Equal(0, Shared.Instance.isRemoveAdsDone());
             Assert.Equal(0, Shared.Instance.isUnlockDone());
             host.Play("tap addcoins 250", "tap multi", "tap nooads");
-            Assert.Equal("5250", host.Label("l4"));
+            Assert.Equal("5250", Game.Menu.l4.text);
             Assert.True(Shared.Instance.isMultiplier());
             Assert.Equal(1, Shared.Instance.isRemoveAdsDone());
             host.Play("tap unlock", "wait 0.1", "tap OnRaceClick", "tap onCarChangeRight");

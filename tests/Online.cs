@@ -121,6 +121,23 @@ namespace Tests
         }
 
         [Fact]
+        public void Job29_Racing_again_after_an_online_race_reaches_a_new_room_and_race()
+        {
+            var host = Launch().Online();
+            PhotonServer.JoinAsPlayer("Bob");
+            host.Play("wait 17.5");
+            Assert.True(PlayerCarsManager.ins.isRaceStarted);
+            string first = PhotonNetwork.room.Name;
+            host.Play("tap OnGameOverScreenRaceClick", "wait 2");
+            Assert.True(PhotonNetwork.inRoom);
+            Assert.NotEqual(first, PhotonNetwork.room.Name);
+            PhotonServer.JoinAsPlayer("Carol");
+            host.Play("wait 17.5");
+            Assert.True(PlayerCarsManager.ins.isRaceStarted);
+            Assert.False(GameManager.instance.isFakeMultiPlayerGame);
+        }
+
+        [Fact]
         public void Job30_ConnectPhoton_tells_who_is_online_and_calls_back_with_the_friend_list()
         {
             var host = Launch().Online();

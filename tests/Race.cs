@@ -15,7 +15,7 @@ namespace Tests
             var host = Launch();
             host.Play("tap OnRaceClick", "tap OnCarSelectionNextClick", "tap GameMode1", "tap OnDifficultyNormalClick",
                 "tap OnLevelSelectionNextClick", "axis Vertical 1", "wait 2");
-            Assert.Equal(1f, InGameNotifier.ins.count2.alpha);
+            Assert.Equal("2", host.Label("count2"));
             Assert.Equal(0f, Car.velo);
             Assert.Equal(0f, Car.MaxSteer);
             host.Play("wait 1.8");
@@ -37,13 +37,13 @@ namespace Tests
             host.Play("axis Vertical 1", "wait 2");
             Assert.Equal(((int)(Car.velo * 209)).ToString(), host.Label("speed"));
             Assert.Equal(Car.transform.position.z + 190, PlayerCarsManager.ins.envEndPivot.position.z, 0);
-            Assert.Contains("Speed: ", Car.GetComponent<GUIText>().text);
+            Assert.Contains(" gui: Speed: ", host.Line("car Car01(Clone)"));
             host.Play("axis Horizontal1 1", "wait 0.25");
             Assert.Equal(1f, Car.transform.position.x, 2);
             host.Play("axis Horizontal1 0", "axis Horizontal -1", "wait 0.25");
             Assert.InRange(Car.transform.position.x, -0.2f, 0.3f);
             host.Play("axis Horizontal 0", "axis Vertical -1", "wait 0.1");
-            Assert.EndsWith(" brakelight", host.Line("car Car01(Clone)"));
+            Assert.Contains(" brakelight", host.Line("car Car01(Clone)"));
             Car.transform.rotation = Quaternion.Euler(0, 0, 180);
             host.Play("wait 3.5");
             Assert.True(Car.transform.up.y > 0);
@@ -100,7 +100,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job18_An_oncoming_car_destroys_at_once()
+        public void Job18_An_oncoming_car_destroys_at_once_and_the_game_over_quits_to_the_menu()
         {
             var host = Race(2);
             host.Play("axis Horizontal -1", "wait 0.5", "axis Horizontal 0", "axis Vertical 1");
@@ -108,6 +108,9 @@ namespace Tests
             Assert.True(Car.health > 0);
             host.Play("wait 0.1");
             Assert.Contains("panel GameOverScreen", host.Screen());
+            host.Play("tap OnGameOverScreenQuitClick", "wait 0.1");
+            Assert.Equal("MainMenu", host.Line("scene"));
+            Assert.Equal(1f, Time.timeScale);
         }
 
         [Fact]
@@ -158,8 +161,6 @@ namespace Tests
             Assert.Equal("Race", host.Line("scene"));
             Assert.Equal(100f, Car.health);
             Assert.DoesNotContain("panel GameOverScreen", host.Screen());
-            host.Play("tap OnGameOverScreenQuitClick", "wait 0.1");
-            Assert.Equal("MainMenu", host.Line("scene"));
         }
 
         [Fact]
@@ -194,6 +195,7 @@ namespace Tests
             Assert.Contains("panel PauseScreen", host.Screen());
             host.Play("tap OnPauseScreenQuitClick", "tap PopupYesClick", "wait 0.1");
             Assert.Equal("MainMenu", host.Line("scene"));
+            Assert.Equal(1f, Time.timeScale);
         }
 
         [Fact]

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 using static Tests.Game;
@@ -21,6 +22,7 @@ namespace Tests
             var host = Launch(coins);
             host.Play("tap OnRaceClick", "tap " + change, "tap carUnlockClicked", "tap popupYesClicked");
             Assert.Equal(left, PlayerPrefs.GetInt("coins1"));
+            Assert.Equal(left.ToString(), host.Label("cashAmount"));
             Assert.Equal(stored, PlayerPrefs.GetString(key));
             Assert.Contains("panel " + panel, host.Screen());
             Assert.Equal(panel == "CarSelection", Game.Menu.nextBt.enabled);
@@ -340,16 +342,40 @@ namespace Tests
             Assert.Contains("Car 1 active", Log.ToString());
         }
 
+        // The player first looks at the online mode and goes back.
         [Fact]
-        public void Mend_level_2_bought_in_the_menu_races_in_environment_02()
+        public void Mend_level_2_bought_in_the_menu_races_in_environment_02_offline()
         {
             var host = Launch();
-            host.Play("tap OnRaceClick", "tap OnCarSelectionNextClick", "tap GameMode1", "tap OnDifficultyNormalClick",
-                "tap OnLevelSelectionNextClick2", "tap onLevelPopupYes");
+            Thread.Sleep(300);
+            host.Play("wait 0.1");
+            InternetChecker.isInternetOn = true;
+            host.Play("tap OnRaceClick", "tap OnCarSelectionNextClick", "tap GameModeMultiplayer", "tap OnEneterNameBack", "tap GameMode1",
+                "tap OnDifficultyNormalClick", "tap OnLevelSelectionNextClick2", "tap onLevelPopupYes");
             Assert.Equal(0, PlayerPrefs.GetInt("coins1"));
             Assert.Equal("no", PlayerPrefs.GetString("level2"));
             host.Play("tap OnLevelSelectionNextClick2", "wait 0.1");
             Assert.Equal("02", host.Line("environment"));
+            Assert.False(GameManager.instance.isMultiPlayerMode);
+        }
+
+        [Fact]
+        public void Mend_resuming_from_pause_keeps_the_difficultys_speed()
+        {
+            var host = Launch("DifficultyHard s no");
+            host.Play("tap OnRaceClick", "tap OnCarSelectionNextClick", "tap GameMode1", "tap OnDifficultyHardClick",
+                "tap OnLevelSelectionNextClick", "wait 3.7", "tap OnPauseClick", "tap OnPauseScreenRaceClick");
+            Assert.Equal(1.2f, Time.timeScale);
+        }
+
+        [Fact]
+        public void Mend_back_in_the_menu_after_a_race_a_video_is_counted_once()
+        {
+            var host = Race(1);
+            host.Play("tap OnPauseClick", "tap OnPauseScreenQuitClick", "tap PopupYesClick", "wait 3");
+            int closed = PlayerPrefs.GetInt("AdsClosed");
+            host.Play("tap showRewardVideo");
+            Assert.Equal(closed + 1, PlayerPrefs.GetInt("AdsClosed"));
         }
 
         // Only the master client (Alice when she made the room) spawns traffic on the new road.
