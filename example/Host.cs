@@ -219,7 +219,7 @@ namespace Example
                     string.IsNullOrEmpty(car.playerNameLabel.text) ? string.Empty : " name=" + car.playerNameLabel.text,
                     paint != null && paint.paint != null ? " paint=" + paint.paint.name : string.Empty)
                     + (car.GetComponentInChildren<Renderer>() != null && car.GetComponentInChildren<Renderer>().enabled ? " brakelight" : string.Empty)
-                    + (gui != null && gui.text != string.Empty ? " gui: " + string.Join(", ", gui.text.Split('\n').Select(l => l.Trim())) : string.Empty) + Environment.NewLine);
+                    + (gui != null && !string.IsNullOrEmpty(gui.text) ? " gui: " + string.Join(", ", gui.text.Split('\n').Select(l => l.Trim())) : string.Empty) + Environment.NewLine);
             }
             foreach (TransformCarControllerAI car in UnityEngine.Object.FindObjectsOfType<TransformCarControllerAI>())
             {

@@ -16,9 +16,9 @@ namespace Example
         static readonly float[] stockSpeed = { 0.45f, 0.5f, 0.55f, 0.6f, 0.65f, 0.7f, 0.75f };
 
         // Panels of the menu, the widgets each holds (fields of ButtonsNotifier), "name[n]" for an
-        // array of n; a panel "A/B" lies inside panel A. Panels marked * start visible. The coins
-        // cashAmount shows lie over the backdrop of every screen; l1..l4, which only a paid store
-        // refreshes, are on its popup.
+        // array of n; a panel "A/B" lies inside panel A. Panels marked * start visible. The coin
+        // label cashAmount lies on the backdrop of every screen; l1..l4, which only a paid store
+        // refreshes, sit on its popup.
         static readonly string[][] menuLayout =
         {
             new[] { "Background*", "bg", "cashAmount" },
