@@ -63,16 +63,35 @@ namespace Example
             switch (words[0])
             {
                 case "tap":
+                    if (words.Length < 2)
+                    {
+                        return Usage("tap METHOD [ARGS]");
+                    }
                     Tap(words[1], words.Skip(2).ToArray());
                     break;
                 case "type":
-                    UnityEngine.Object.FindObjectsOfType<UIInput>().First().value = rest;
+                    UIInput input = UnityEngine.Object.FindObjectsOfType<UIInput>().FirstOrDefault();
+                    if (input == null)
+                    {
+                        return Usage("type TEXT, where the screen has a text field");
+                    }
+                    input.value = rest;
                     break;
                 case "axis":
-                    CrossPlatformInput.SetAxis(words[1], float.Parse(words[2]));
+                    float value;
+                    if (words.Length != 3 || !float.TryParse(words[2], out value))
+                    {
+                        return Usage("axis NAME VALUE");
+                    }
+                    CrossPlatformInput.SetAxis(words[1], value);
                     break;
                 case "wait":
-                    Engine.Run(float.Parse(words[1]));
+                    float seconds;
+                    if (words.Length != 2 || !float.TryParse(words[1], out seconds))
+                    {
+                        return Usage("wait SECONDS");
+                    }
+                    Engine.Run(seconds);
                     break;
                 case "show":
                     Console.Write(Show());
@@ -83,6 +102,13 @@ namespace Example
                     Console.WriteLine("unknown command: " + words[0]);
                     break;
             }
+            return true;
+        }
+
+        // A line in the wrong form: says the right one and leaves the game as it was.
+        static bool Usage(string form)
+        {
+            Console.WriteLine("usage: " + form);
             return true;
         }
 
@@ -119,9 +145,19 @@ namespace Example
                     Console.WriteLine(popupName + " is not shown");
                     return;
                 }
+                object[] values;
                 try
                 {
-                    object result = m.Invoke(m.IsStatic ? null : script, m.GetParameters().Select((p, i) => Argument(p.ParameterType, args, i, method)).ToArray());
+                    values = m.GetParameters().Select((p, i) => Argument(p.ParameterType, args, i, method)).ToArray();
+                }
+                catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is OverflowException)
+                {
+                    Usage("tap " + method + string.Concat(m.GetParameters().Select(p => " " + p.Name.ToUpperInvariant())));
+                    return;
+                }
+                try
+                {
+                    object result = m.Invoke(m.IsStatic ? null : script, values);
                     if (m.ReturnType != typeof(void))
                     {
                         Console.WriteLine(method + ": " + result);
