@@ -6,7 +6,10 @@ public class AICarWheelZAxis : MonoBehaviour
 
     void Update()
     {
-        // Spins every frame even when paused, since timeScale is not checked here.
-        transform.Rotate(0, 0, -45.0f);
+        // Stops spinning while the game is paused (timeScale 0).
+        if (Time.timeScale > 0)
+        {
+            transform.Rotate(0, 0, -45.0f);
+        }
     }
 }

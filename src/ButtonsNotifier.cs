@@ -713,9 +713,10 @@ public class ButtonsNotifier : MonoBehaviour
 
 	void OnDestroy (){
 
-		// Only the first interstitial is destroyed here; it may already have been destroyed when a
+		// Both interstitials are destroyed here; the first may already have been destroyed when a
 		// level was loaded.
 		interstitial.Destroy();
+		interstitial2.Destroy();
 
 	}
 

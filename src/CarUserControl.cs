@@ -88,11 +88,14 @@ public class CarUserControl : MonoBehaviour
         {
 
 
-            // The player car drags the road pivots along: start 5 behind, spawn 90 ahead, end 190
-            // ahead. AI cars wrap against these.
-            envStartPivot.position = new Vector3(0, 0, transform.position.z - 5);
-            carsSpawnPoint.position = new Vector3(0, 0, transform.position.z + 90);
-            envEndPivot.position = new Vector3(0, 0, transform.position.z + 190);
+            // The local player's car drags the road pivots along: start 5 behind, spawn 90 ahead,
+            // end 190 ahead. AI cars wrap against these. A remote player's copy leaves them.
+            if (!GameManager.instance.isMultiPlayerMode || GameManager.instance.isFakeMultiPlayerGame || gameObject.GetComponent<PhotonView>().isMine)
+            {
+                envStartPivot.position = new Vector3(0, 0, transform.position.z - 5);
+                carsSpawnPoint.position = new Vector3(0, 0, transform.position.z + 90);
+                envEndPivot.position = new Vector3(0, 0, transform.position.z + 190);
+            }
 
 
             if (GameManager.instance.isMultiPlayerMode && !GameManager.instance.isFakeMultiPlayerGame)

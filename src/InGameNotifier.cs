@@ -1487,8 +1487,8 @@ IEnumerator horn()
             StartCoroutine(horn());
             return;
         }
-        // The horn looks for the car in the player's lane with the smallest z difference. It asks
-        // that car to change lanes only if the difference is under 20.
+        // The horn looks for the nearest car ahead in the player's lane. It asks that car to change
+        // lanes only if it is less than 20 ahead.
         TransformCarControllerAI movaCar = null;
         float distance = 1000000;
         int tempLane;
@@ -1506,7 +1506,7 @@ IEnumerator horn()
         {
             for (int i = 0; i < AICars.Length; i++)
             {
-                if (AICars[i].lane == tempLane)
+                if (AICars[i].lane == tempLane && AICars[i].transform.position.z > CurrentCar.transform.position.z)
                 {
                     if ((AICars[i].transform.position.z - CurrentCar.transform.position.z) < distance)
                     {
@@ -1520,7 +1520,7 @@ IEnumerator horn()
         {
             for (int i = 0; i < AICars2Way.Length; i++)
             {
-                if (AICars2Way[i].lane == tempLane)
+                if (AICars2Way[i].lane == tempLane && AICars2Way[i].transform.position.z > CurrentCar.transform.position.z)
                 {
                     if ((AICars2Way[i].transform.position.z - CurrentCar.transform.position.z) < distance)
                     {

@@ -41,5 +41,6 @@ public class InternetChecker : MonoBehaviour
 			print ("net ON");
 			isInternetOn = true;
 		}
+		www.Dispose();
 	}
 }

@@ -82,6 +82,18 @@ namespace Tests
             Assert.Equal("Wait for this player to finish", board.FindChild("Player_2_Name").GetComponent<UILabel>().text);
         }
 
+        // A remote car, here one that arrives after the start, leaves the road pivots to the local car.
+        [Fact]
+        public void Job28_The_road_pivots_follow_the_local_car_only()
+        {
+            var host = Launch().Online();
+            var bob = PhotonServer.JoinAsPlayer("Bob");
+            host.Play("wait 17.5", "axis Vertical 1");
+            bob.InstantiateCar("Car02", new Vector3(1, 0, 50), Quaternion.identity);
+            host.Play("wait 1");
+            Assert.Equal(Car.transform.position.z - 5, PlayerCarsManager.ins.envStartPivot.position.z, 1);
+        }
+
         // A refused connect, or a connection lost before the start RPC (no start within 30 s).
         [Theory]
         [InlineData(true, 0f)]
