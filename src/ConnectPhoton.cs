@@ -91,7 +91,7 @@ public class ConnectPhoton : MonoBehaviour
         // Creates a room of at most 4 players with a random name such as "538241.7". JoinOrCreate
         // joins instead if that name already exists.
         RoomOptions option = new RoomOptions();
-        option.MaxPlayers = 4;
+        option.MaxPlayers = GameManager.MaxNoOfPlayer;
         PhotonNetwork.JoinOrCreateRoom(UnityEngine.Random.Range(0f, 1000000f).ToString(), option, TypedLobby.Default); // ok, no room available -> we need to create one. maybe also use the same lobby type here? e.g. when using more lobbies
     }
 
@@ -225,18 +225,18 @@ public class ConnectPhoton : MonoBehaviour
         }
     }
 
-    Action friensListUpdateCallabck;
+    Action friendsListUpdateCallback;
     public void UpdateFriendsList(string[] friendslist, Action callback = null)
     {
         // Only the latest callback is kept; a second request before the reply replaces the first.
-        friensListUpdateCallabck = callback;
+        friendsListUpdateCallback = callback;
         PhotonNetwork.FindFriends(friendslist);
     }
 
     void OnUpdatedFriendList()
     {
-        if (friensListUpdateCallabck != null)
-            friensListUpdateCallabck();
+        if (friendsListUpdateCallback != null)
+            friendsListUpdateCallback();
     }
 
     public void OnDisconnectedFromPhoton()

@@ -32,7 +32,7 @@ public class GameManager : MonoBehaviour {
 	RoomOptions options;
 	bool iam;
 	float tiim;
-	bool ine;
+	bool isNetworkRaceStarted;
 	public MultiPlayer_AiController AiCarMultiPLayer;
 	public int rr;
 	public string Multiplayer_Ai_Name;
@@ -126,7 +126,7 @@ public class GameManager : MonoBehaviour {
 
 		 // Both cars are placed at staggered distances, the first 8 to 18 units ahead and the
 		 // second 25 to 40 units ahead, so they do not overlap along the track.
-		 var ins = PhotonNetwork.Instantiate ("TrafficCar/AICar0" + a, 
+		 PhotonNetwork.Instantiate ("TrafficCar/AICar0" + a, 
 			new Vector3 
 			(
 				minX + aiLane * 2, 
@@ -135,7 +135,7 @@ public class GameManager : MonoBehaviour {
 			),
 			Quaternion.identity, 0);
 
-		var ins2 = PhotonNetwork.Instantiate ("TrafficCar/AICar0" + b, 
+		PhotonNetwork.Instantiate ("TrafficCar/AICar0" + b, 
 			new Vector3 
 			(
 				minX + (aiLane+2) * 2, 
@@ -156,10 +156,10 @@ public class GameManager : MonoBehaviour {
 				// objects, so it shrinks after a player leaves. It never grows when a car arrives
 				// late.
 				if (allCars.Length > GameObject.FindGameObjectsWithTag ("Player").Length) {
-					GameObject[] aa = GameObject.FindGameObjectsWithTag ("Player");
-					instance.allCars = new TransformCarController[aa.Length];
+					GameObject[] players = GameObject.FindGameObjectsWithTag ("Player");
+					instance.allCars = new TransformCarController[players.Length];
 					for (int i = 0; i < instance.allCars.Length; i++) {
-						instance.allCars [i] = aa [i].GetComponent<TransformCarController> ();
+						instance.allCars [i] = players [i].GetComponent<TransformCarController> ();
 					}
 				}
 				// With two cars the leader is ranked by z. Lastplayerzpos trails the leader by 5
@@ -294,7 +294,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	IEnumerator checkToStartMultiplayer()
 	{
-		ine = false;
+		isNetworkRaceStarted = false;
 		yield return new WaitForSeconds (10);
 
 		PhotonNetwork.room.open = false;
@@ -314,8 +314,9 @@ public class GameManager : MonoBehaviour {
 	[PunRPC]
 	public void StartGameOverNetwork() {
 		
-		// Using ine as a guard means a repeated start RPC never respawns the opening traffic.
-		if (!ine) {
+		// The isNetworkRaceStarted guard keeps a repeated start RPC from respawning the opening
+		// traffic.
+		if (!isNetworkRaceStarted) {
 			InGameNotifier.ins.startNetworkRaceInGame ();
 			if (PhotonNetwork.player.IsMasterClient) {
 				// These are scene objects, so they belong to the room rather than the master
@@ -347,7 +348,7 @@ public class GameManager : MonoBehaviour {
 				PhotonNetwork.InstantiateSceneObject ("TrafficCar/AICar06", new Vector3 (-1f, -0.14f, 154f), Quaternion.identity, 0, null);
 			}
 		}
-		ine = true;
+		isNetworkRaceStarted = true;
 
 	}
 
@@ -590,9 +591,8 @@ public class GameManager : MonoBehaviour {
 		foreach (string key in hash.Keys )
 			myList.Add(new System.Collections.DictionaryEntry(key, hash[key]));
 
-		myList.Sort(
-			(System.Comparison<System.Collections.DictionaryEntry>)((x, y) =>
-				(x.Value as System.IComparable)?.CompareTo(y.Value) ?? 0));
+		myList.Sort((x, y) =>
+			(x.Value as System.IComparable)?.CompareTo(y.Value) ?? 0);
 
 		foreach(System.Collections.DictionaryEntry item in myList)
 		{
