@@ -35,11 +35,11 @@ public class InGameNotifier : MonoBehaviour
     public UILabel health;
     private int healthPer, ReplayOptionEnabled = 1, Difficulty = 1, AdsOpened, AdsClosed, AdsDismissed, AdsShown;
     float timerCount = 60;
-    bool argise = true;
+    bool isWaitingForNetworkRace = true;
 
-    private InGameNotifier.ToggleButtonStates soundstate;
-    private InGameNotifier.ToggleButtonStates musicstate;
-    private InGameNotifier.ToggleButtonStates tiltcontrolstate;
+    private ToggleButtonStates soundstate;
+    private ToggleButtonStates musicstate;
+    private ToggleButtonStates tiltcontrolstate;
     public UI2DSprite sound;
     public UI2DSprite music;
     public UI2DSprite control01;
@@ -55,7 +55,7 @@ public class InGameNotifier : MonoBehaviour
     public UILabel TotalLabel;
     private InterstitialAd interstitial;
     private int SavedHighscore;
-    private int tempLane2;
+    private int playerLane;
     private int overTakeCount;
     private bool isFast;
     private float timeStart;
@@ -124,12 +124,6 @@ public class InGameNotifier : MonoBehaviour
     public void onLeaderBoard()
     {
 
-        string leaderBoard1 = PlayerPrefs.GetString("AndroidLeaderboard1");
-        string leaderBoard2 = PlayerPrefs.GetString("AndroidLeaderboard2");
-        string leaderBoard3 = PlayerPrefs.GetString("AndroidLeaderboard3");
-        string leaderBoard4 = PlayerPrefs.GetString("IOSLeaderboard1");
-        string leaderBoard5 = PlayerPrefs.GetString("IOSLeaderboard2");
-        string leaderBoard6 = PlayerPrefs.GetString("IOSLeaderboard3");
         if (Social.Active.localUser.authenticated)
         {
             if (Shared.Instance.mode == 1)
@@ -298,11 +292,11 @@ public class InGameNotifier : MonoBehaviour
         audioS.ignoreListenerVolume = true;
 
         // SetPreferences must run first, because it reads the saved music and sound states.
-        if (musicstate == InGameNotifier.ToggleButtonStates.Closed)
+        if (musicstate == ToggleButtonStates.Closed)
         {
             audioS.volume = 0;
         }
-        if (soundstate == InGameNotifier.ToggleButtonStates.Closed)
+        if (soundstate == ToggleButtonStates.Closed)
         {
             AudioListener.volume = 0;
         }
@@ -314,8 +308,6 @@ public class InGameNotifier : MonoBehaviour
 	/// <returns>current project name</returns>
 	public string GetProjectName()
     {
-        string[] s = Application.dataPath.Split('/');
-        string projectName = s[s.Length - 2]; 
         string name = Application.productName;
         Debug.Log("project = " + name);
         return name;
@@ -327,10 +319,6 @@ public class InGameNotifier : MonoBehaviour
         {
             // AccessToken class will have session details
             var aToken = AccessToken.CurrentAccessToken;
-            string fbmsg = "market://details?id=com.calnomex.cartoon";
-            string amerkat = PlayerPrefs.GetString("IOSURL");
-            string repStr = "market://details?";
-            string fbmsg1 = fbmsg.Replace(repStr, "https://play.google.com/store/apps/details?");
             string texts = "High Score on " + GetProjectName();
             string texts2 = "I just scored " + score.text + " points in " + GetProjectName() + ". Do you have what it takes to beat me?";
             FB.ShareLink(
@@ -358,14 +346,6 @@ public class InGameNotifier : MonoBehaviour
     /// </summary>
     public void FBShares()
     {
-        string fbmsg = "market://details?id=com.calnomex.cartoon";
-        string amerkat = PlayerPrefs.GetString("IOSURL");
-        string repStr = "market://details?";
-        string fbmsg1 = fbmsg.Replace(repStr, "https://play.google.com/store/apps/details?");
-        string texts = "High Score on " + GetProjectName();
-        string texts2 = "I just scored " + score.text + " points in Car-Toon Racing. Do you have what it takes to beat me?";
-
-        Uri fbm = new Uri("https://play.google.com/store/apps/details?id=com.calnomex.cartoon");
         Uri fbm1 = new Uri("https://lh3.googleusercontent.com/TcTjtp4uihjEN2dbgk9FEd2Q5rpqw51wNGQO4SU3p_c8q8xBWVLsTJAOhHaWNGV4hQ=w300");
         Uri viewUri = new Uri("https://play.google.com/store/apps/details?id=com.calnomex.cartoon");
 
@@ -441,7 +421,7 @@ public class InGameNotifier : MonoBehaviour
             MultiplayerFinishLine.SetActive(true);
             popupWaitingOpp.alpha = 1;
             StartCoroutine(countdownmultiplayer());
-            Invoke("argisemain", 30);
+            Invoke("fallBackToOfflineRace", 30);
         }
         else
         {
@@ -452,7 +432,7 @@ public class InGameNotifier : MonoBehaviour
 
             StartCoroutine(StartRace());
         }
-        ((UILabel)ins.MP_ScoreBoard.transform.FindChild("Player_1_Name").GetComponent<UILabel>()).text = "Wait for all players to finish...";
+        ins.MP_ScoreBoard.transform.FindChild("Player_1_Name").GetComponent<UILabel>().text = "Wait for all players to finish...";
     }
     /// <summary>
     /// A visual countdown only. Reaching zero does not start the race.
@@ -803,12 +783,12 @@ public class InGameNotifier : MonoBehaviour
         }
     }
     /// <summary>
-    /// Runs 30 s after Start. If startNetworkRaceInGame has not cleared argise by then, this calls
-    /// onConnectToPhoton(false).
+    /// Runs 30 s after Start. If startNetworkRaceInGame has not cleared isWaitingForNetworkRace by
+    /// then, this calls onConnectToPhoton(false).
     /// </summary>
-    public void argisemain()
+    public void fallBackToOfflineRace()
     {
-        if (argise)
+        if (isWaitingForNetworkRace)
         {
             GameManager.instance.onConnectToPhoton(false);
         }
@@ -822,7 +802,7 @@ public class InGameNotifier : MonoBehaviour
         SetRaceInitials();
         popupWaitingOpp.alpha = 0;
         StartCoroutine(StartRace());
-        argise = false;
+        isWaitingForNetworkRace = false;
         PlayerPrefs.SetInt("Players", PhotonNetwork.playerList.Length);
         PlayerPrefs.SetInt("coinss1", 0);
         PlayerPrefs.SetInt("coinss2", 0);
@@ -862,19 +842,19 @@ public class InGameNotifier : MonoBehaviour
         // Lanes are x bands with gaps between them. A car in a gap, or outside ±3.7723, is in lane
         // 0, and lane 0 never counts an overtake.
         if (CurrentCar.transform.position.x > -3.7723f && CurrentCar.transform.position.x < -2.2696f)
-        { tempLane2 = 1; }
+        { playerLane = 1; }
         else if (CurrentCar.transform.position.x > -2.0485f && CurrentCar.transform.position.x < -0.165f)
-        { tempLane2 = 2; }
+        { playerLane = 2; }
         else if (CurrentCar.transform.position.x > 0.165f && CurrentCar.transform.position.x < 2.0485f)
-        { tempLane2 = 3; }
+        { playerLane = 3; }
         else if (CurrentCar.transform.position.x > 2.2696f && CurrentCar.transform.position.x < 3.7723f)
-        { tempLane2 = 4; }
-        else { tempLane2 = 0; }
+        { playerLane = 4; }
+        else { playerLane = 0; }
         if (Shared.Instance.mode == 1 || Shared.Instance.mode == 3 || Shared.Instance.mode == 4)
         {
             for (int i = 0; i < AICars.Length; i++)
             {
-                if (tempLane2 == 1 && AICars[i].lane == 2)
+                if (playerLane == 1 && AICars[i].lane == 2)
                 {
                     // This counts a pass of a car one lane to the right: its x is 1 to 1.8
                     // greater, and it is up to 5 units behind on z. The check is sampled every 0.7
@@ -890,7 +870,7 @@ public class InGameNotifier : MonoBehaviour
                         }
                     }
                 }
-                if (tempLane2 == 2 && AICars[i].lane == 3)
+                if (playerLane == 2 && AICars[i].lane == 3)
                 {
                     if (((CurrentCar.transform.position.x - AICars[i].transform.position.x) > -1.8) && ((CurrentCar.transform.position.x - AICars[i].transform.position.x) < -1))
                     {
@@ -903,7 +883,7 @@ public class InGameNotifier : MonoBehaviour
                         }
                     }
                 }
-                if (tempLane2 == 3 && AICars[i].lane == 4)
+                if (playerLane == 3 && AICars[i].lane == 4)
                 {
                     if (((CurrentCar.transform.position.x - AICars[i].transform.position.x) > -1.8) && ((CurrentCar.transform.position.x - AICars[i].transform.position.x) < -1))
                     {
@@ -922,7 +902,7 @@ public class InGameNotifier : MonoBehaviour
         {
             for (int i = 0; i < AICars2Way.Length; i++)
             {
-                if (tempLane2 == 1 && AICars2Way[i].lane == 2)
+                if (playerLane == 1 && AICars2Way[i].lane == 2)
                 {
                     if (((CurrentCar.transform.position.x - AICars2Way[i].transform.position.x) > -1.8) && ((CurrentCar.transform.position.x - AICars2Way[i].transform.position.x) < -1))
                     {
@@ -935,7 +915,7 @@ public class InGameNotifier : MonoBehaviour
                         }
                     }
                 }
-                if (tempLane2 == 2 && AICars2Way[i].lane == 3)
+                if (playerLane == 2 && AICars2Way[i].lane == 3)
                 {
                     if (((CurrentCar.transform.position.x - AICars2Way[i].transform.position.x) > -1.8) && ((CurrentCar.transform.position.x - AICars2Way[i].transform.position.x) < -1))
                     {
@@ -948,7 +928,7 @@ public class InGameNotifier : MonoBehaviour
                         }
                     }
                 }
-                if (tempLane2 == 3 && AICars2Way[i].lane == 4)
+                if (playerLane == 3 && AICars2Way[i].lane == 4)
                 {
                     if (((CurrentCar.transform.position.x - AICars2Way[i].transform.position.x) > -1.8) && ((CurrentCar.transform.position.x - AICars2Way[i].transform.position.x) < -1))
                     {
@@ -964,7 +944,7 @@ public class InGameNotifier : MonoBehaviour
             }
             for (int i = 0; i < AICars2WayOp.Length; i++)
             {
-                if (tempLane2 == 1 && AICars2WayOp[i].lane == 2)
+                if (playerLane == 1 && AICars2WayOp[i].lane == 2)
                 {
                     if (((CurrentCar.transform.position.x - AICars2WayOp[i].transform.position.x) > -1.8) && ((CurrentCar.transform.position.x - AICars2WayOp[i].transform.position.x) < -1))
                     {
@@ -977,7 +957,7 @@ public class InGameNotifier : MonoBehaviour
                         }
                     }
                 }
-                if (tempLane2 == 2 && AICars2WayOp[i].lane == 3)
+                if (playerLane == 2 && AICars2WayOp[i].lane == 3)
                 {
                     if (((CurrentCar.transform.position.x - AICars2WayOp[i].transform.position.x) > -1.8) && ((CurrentCar.transform.position.x - AICars2WayOp[i].transform.position.x) < -1))
                     {
@@ -990,7 +970,7 @@ public class InGameNotifier : MonoBehaviour
                         }
                     }
                 }
-                if (tempLane2 == 3 && AICars2WayOp[i].lane == 4)
+                if (playerLane == 3 && AICars2WayOp[i].lane == 4)
                 {
                     if (((CurrentCar.transform.position.x - AICars2WayOp[i].transform.position.x) > -1.8) && ((CurrentCar.transform.position.x - AICars2WayOp[i].transform.position.x) < -1))
                     {
@@ -1235,53 +1215,51 @@ public class InGameNotifier : MonoBehaviour
                         pause.enabled = false;
                         cameraButton.enabled = false;
                         GameOverDistance.text = distance.text + " KM";
-                        string stinga = distance.text;
                         // The distance label holds kilometres with two decimals. Times 10 it
                         // becomes coins: 12.34 km gives 123.4, which shows as "123".
-                        float fla = float.Parse(stinga);
-                        float rara = fla * 10.0f;
-                        GameOverDistanceMoney.text = rara.ToString("f0");
+                        float distanceCoins = float.Parse(distance.text) * 10.0f;
+                        GameOverDistanceMoney.text = distanceCoins.ToString("f0");
                         totalSpeed.text = (elapsedTime).ToString("00.0") + " S";
                         overtake.text = overTakeCount.ToString();
                         // Each overtake is worth 20 coins, so 7 overtakes give 140.
                         overtakeMoney.text = (overTakeCount * 20) + "";
-                        float zzaarrggii;
+                        float topSpeedSeconds;
                         // Time at top speed is rounded to one decimal, then times 10: 8.26 s
                         // becomes "08.3", which gives 83 coins.
-                        if (float.TryParse(elapsedTime.ToString("00.0"), out zzaarrggii))
-                            totalSpeedMoney.text = (zzaarrggii * 10) + "";
+                        if (float.TryParse(elapsedTime.ToString("00.0"), out topSpeedSeconds))
+                            totalSpeedMoney.text = (topSpeedSeconds * 10) + "";
 
                         // The nested TryParse calls only check that all three labels are numeric.
                         // The real sum is computed afterwards from the labels themselves.
-                        float highscoress = 0;
-                        if (float.TryParse(GameOverDistanceMoney.text, out highscoress))
+                        float totalCoins = 0;
+                        if (float.TryParse(GameOverDistanceMoney.text, out totalCoins))
                         {
-                            if (float.TryParse(overtakeMoney.text, out highscoress))
+                            if (float.TryParse(overtakeMoney.text, out totalCoins))
                             {
-                                if (float.TryParse(totalSpeedMoney.text, out highscoress))
+                                if (float.TryParse(totalSpeedMoney.text, out totalCoins))
                                 {
-                                    highscoress = float.Parse(GameOverDistanceMoney.text);
-                                    highscoress = highscoress + float.Parse(overtakeMoney.text);
-                                    highscoress = highscoress + float.Parse(totalSpeedMoney.text);
+                                    totalCoins = float.Parse(GameOverDistanceMoney.text);
+                                    totalCoins = totalCoins + float.Parse(overtakeMoney.text);
+                                    totalCoins = totalCoins + float.Parse(totalSpeedMoney.text);
 
                                     // The multiplier doubles the total. For example, 123 + 140 +
                                     // 83 = 346 becomes 692.
                                     if (Shared.Instance.isMultiplier())
                                     {
-                                        highscoress = highscoress * 2;
-                                        totalMoney.text = highscoress.ToString();
+                                        totalCoins = totalCoins * 2;
+                                        totalMoney.text = totalCoins.ToString();
 
                                         // Coins start from 5000 when no "coins1" value has ever
                                         // been stored, and the total is truncated to int before it
                                         // is added.
-                                        PlayerPrefs.SetInt("coins1", PlayerPrefs.GetInt("coins1", 5000) + (int)highscoress);
+                                        PlayerPrefs.SetInt("coins1", PlayerPrefs.GetInt("coins1", 5000) + (int)totalCoins);
                                         Debug.Log("Before save currency multiply: " + Shared.Instance.currency);
                                         Debug.Log("after save currency: " + Shared.Instance.currency);
                                     }
                                     else
                                     {
-                                        totalMoney.text = highscoress.ToString();
-                                        PlayerPrefs.SetInt("coins1", PlayerPrefs.GetInt("coins1", 5000) + (int)highscoress);
+                                        totalMoney.text = totalCoins.ToString();
+                                        PlayerPrefs.SetInt("coins1", PlayerPrefs.GetInt("coins1", 5000) + (int)totalCoins);
                                         Debug.Log("brfore save currency: " + Shared.Instance.currency);
                                         Debug.Log("after save currency: " + Shared.Instance.currency);
                                     }
@@ -1306,12 +1284,6 @@ public class InGameNotifier : MonoBehaviour
                             totalHighscore.text = SavedHighscore.ToString();
                         }
 
-                        string leaderBoard1 = PlayerPrefs.GetString("AndroidLeaderboard1");
-                        string leaderBoard2 = PlayerPrefs.GetString("AndroidLeaderboard2");
-                        string leaderBoard3 = PlayerPrefs.GetString("AndroidLeaderboard3");
-                        string leaderBoard4 = PlayerPrefs.GetString("IOSLeaderboard1");
-                        string leaderBoard5 = PlayerPrefs.GetString("IOSLeaderboard2");
-                        string leaderBoard6 = PlayerPrefs.GetString("IOSLeaderboard3");
                         // Scores are reported only if the player is already signed in. No sign-in
                         // is attempted here.
                         if (Social.localUser.authenticated)
@@ -1385,11 +1357,11 @@ public class InGameNotifier : MonoBehaviour
         pausedTimeScale = Time.timeScale;
         Time.timeScale = 0;
         PauseScreen.alpha = 1;
-        if (soundstate == InGameNotifier.ToggleButtonStates.Closed)
+        if (soundstate == ToggleButtonStates.Closed)
             TweenScale.Begin(sound.gameObject, 0f, Vector3.zero);
         else
             TweenScale.Begin(sound.gameObject, 0f, Vector3.one);
-        if (musicstate == InGameNotifier.ToggleButtonStates.Closed)
+        if (musicstate == ToggleButtonStates.Closed)
             TweenScale.Begin(music.gameObject, 0f, Vector3.zero);
         else
             TweenScale.Begin(music.gameObject, 0f, Vector3.one);
@@ -1478,7 +1450,7 @@ IEnumerator horn()
     public void OnHornPress()
     {
 
-        hornAudio.pitch = 1f;;
+        hornAudio.pitch = 1f;
         hornAudio.Play();
         // In real online races there is no local traffic to move. Only the horn collider is
         // enabled, for 3.14 s.
@@ -1489,7 +1461,7 @@ IEnumerator horn()
         }
         // The horn looks for the nearest car ahead in the player's lane. It asks that car to change
         // lanes only if it is less than 20 ahead.
-        TransformCarControllerAI movaCar = null;
+        TransformCarControllerAI carAhead = null;
         float distance = 1000000;
         int tempLane;
         if (CurrentCar.transform.position.x > -3.7723f && CurrentCar.transform.position.x < -2.2696f)
@@ -1511,7 +1483,7 @@ IEnumerator horn()
                     if ((AICars[i].transform.position.z - CurrentCar.transform.position.z) < distance)
                     {
                         distance = AICars[i].transform.position.z - CurrentCar.transform.position.z;
-                        movaCar = AICars[i];
+                        carAhead = AICars[i];
                     }
                 }
             }
@@ -1525,14 +1497,14 @@ IEnumerator horn()
                     if ((AICars2Way[i].transform.position.z - CurrentCar.transform.position.z) < distance)
                     {
                         distance = AICars2Way[i].transform.position.z - CurrentCar.transform.position.z;
-                        movaCar = AICars2Way[i];
+                        carAhead = AICars2Way[i];
                     }
                 }
             }
         }
-        if (movaCar != null && distance < 20)
+        if (carAhead != null && distance < 20)
         {
-            movaCar.DecideLaneChanging();
+            carAhead.DecideLaneChanging();
         }
     }
 
@@ -1547,8 +1519,8 @@ IEnumerator horn()
         pause.enabled = false;
         cameraButton.enabled = false;
 
-        PlayerPrefs.SetString("Sound", soundstate == InGameNotifier.ToggleButtonStates.Open ? "ON" : "OFF");
-        PlayerPrefs.SetString("Music", musicstate == InGameNotifier.ToggleButtonStates.Open ? "ON" : "OFF");
+        PlayerPrefs.SetString("Sound", soundstate == ToggleButtonStates.Open ? "ON" : "OFF");
+        PlayerPrefs.SetString("Music", musicstate == ToggleButtonStates.Open ? "ON" : "OFF");
     }
 
     /// <summary>
@@ -1557,7 +1529,7 @@ IEnumerator horn()
     /// </summary>
     public void OnGameOverScreenQuitClick()
     {
-        if (soundstate == InGameNotifier.ToggleButtonStates.Open)
+        if (soundstate == ToggleButtonStates.Open)
         {
             AudioListener.volume = 1;
         }
@@ -1576,7 +1548,7 @@ IEnumerator horn()
     }
     public void PopupYesClick()
     {
-        if (soundstate == InGameNotifier.ToggleButtonStates.Open)
+        if (soundstate == ToggleButtonStates.Open)
         {
             AudioListener.volume = 1;
         }
@@ -1607,20 +1579,20 @@ IEnumerator horn()
     /// </summary>
     public void SetPreferences()
     {
-        soundstate = PlayerPrefs.GetString("Sound", "ON").Equals("ON") ? InGameNotifier.ToggleButtonStates.Open : InGameNotifier.ToggleButtonStates.Closed;
-        musicstate = PlayerPrefs.GetString("Music", "ON").Equals("ON") ? InGameNotifier.ToggleButtonStates.Open : InGameNotifier.ToggleButtonStates.Closed;
-        tiltcontrolstate = PlayerPrefs.GetString("Controller", "isTilt").Equals("isTilt") ? InGameNotifier.ToggleButtonStates.Open : InGameNotifier.ToggleButtonStates.Closed;
+        soundstate = PlayerPrefs.GetString("Sound", "ON").Equals("ON") ? ToggleButtonStates.Open : ToggleButtonStates.Closed;
+        musicstate = PlayerPrefs.GetString("Music", "ON").Equals("ON") ? ToggleButtonStates.Open : ToggleButtonStates.Closed;
+        tiltcontrolstate = PlayerPrefs.GetString("Controller", "isTilt").Equals("isTilt") ? ToggleButtonStates.Open : ToggleButtonStates.Closed;
 
-        if (soundstate == InGameNotifier.ToggleButtonStates.Closed)
+        if (soundstate == ToggleButtonStates.Closed)
             TweenScale.Begin(sound.gameObject, 0f, Vector3.zero);
         else
             TweenScale.Begin(sound.gameObject, 0f, Vector3.one);
-        if (musicstate == InGameNotifier.ToggleButtonStates.Closed)
+        if (musicstate == ToggleButtonStates.Closed)
             TweenScale.Begin(music.gameObject, 0f, Vector3.zero);
         else
             TweenScale.Begin(music.gameObject, 0f, Vector3.one);
 
-        if (tiltcontrolstate == InGameNotifier.ToggleButtonStates.Open)
+        if (tiltcontrolstate == ToggleButtonStates.Open)
         {
             TweenScale.Begin(control01.gameObject, 0, Vector3.one);
             TweenScale.Begin(control02.gameObject, 0, Vector3.zero);
@@ -1634,36 +1606,36 @@ IEnumerator horn()
 
     public void OnPauseSoundClick()
     {
-        if (soundstate == InGameNotifier.ToggleButtonStates.Open)
+        if (soundstate == ToggleButtonStates.Open)
         {
             TweenScale.Begin(sound.gameObject, 0f, Vector3.zero);
-            soundstate = InGameNotifier.ToggleButtonStates.Closed;
-            PlayerPrefs.SetString("Sound", soundstate == InGameNotifier.ToggleButtonStates.Open ? "ON" : "OFF");
+            soundstate = ToggleButtonStates.Closed;
+            PlayerPrefs.SetString("Sound", soundstate == ToggleButtonStates.Open ? "ON" : "OFF");
             AudioListener.volume = 0;
         }
         else
         {
             TweenScale.Begin(sound.gameObject, 0f, Vector3.one);
-            soundstate = InGameNotifier.ToggleButtonStates.Open;
-            PlayerPrefs.SetString("Sound", soundstate == InGameNotifier.ToggleButtonStates.Open ? "ON" : "OFF");
+            soundstate = ToggleButtonStates.Open;
+            PlayerPrefs.SetString("Sound", soundstate == ToggleButtonStates.Open ? "ON" : "OFF");
             AudioListener.volume = 1;
         }
     }
 
     public void OnPauseMusicClick()
     {
-        if (musicstate == InGameNotifier.ToggleButtonStates.Open)
+        if (musicstate == ToggleButtonStates.Open)
         {
             TweenScale.Begin(music.gameObject, 0f, Vector3.zero);
-            musicstate = InGameNotifier.ToggleButtonStates.Closed;
-            PlayerPrefs.SetString("Music", musicstate == InGameNotifier.ToggleButtonStates.Open ? "ON" : "OFF");
+            musicstate = ToggleButtonStates.Closed;
+            PlayerPrefs.SetString("Music", musicstate == ToggleButtonStates.Open ? "ON" : "OFF");
             audioS.volume = 0;
         }
         else
         {
             TweenScale.Begin(music.gameObject, 0f, Vector3.one);
-            musicstate = InGameNotifier.ToggleButtonStates.Open;
-            PlayerPrefs.SetString("Music", musicstate == InGameNotifier.ToggleButtonStates.Open ? "ON" : "OFF");
+            musicstate = ToggleButtonStates.Open;
+            PlayerPrefs.SetString("Music", musicstate == ToggleButtonStates.Open ? "ON" : "OFF");
             audioS.volume = 1;
         }
     }
@@ -1675,17 +1647,17 @@ IEnumerator horn()
     {
         
         Debug.Log("OPC1C");
-        if (tiltcontrolstate == InGameNotifier.ToggleButtonStates.Closed)
+        if (tiltcontrolstate == ToggleButtonStates.Closed)
         {
             TweenScale.Begin(control01.gameObject, 0, Vector3.one);
             TweenScale.Begin(control02.gameObject, 0, Vector3.zero);
-            tiltcontrolstate = InGameNotifier.ToggleButtonStates.Open;
+            tiltcontrolstate = ToggleButtonStates.Open;
         }
         else
         {
             TweenScale.Begin(control01.gameObject, 0, Vector3.zero);
             TweenScale.Begin(control02.gameObject, 0, Vector3.one);
-            tiltcontrolstate = InGameNotifier.ToggleButtonStates.Closed;
+            tiltcontrolstate = ToggleButtonStates.Closed;
         }
         // Any value other than "isTilt" or "isAnalog" is left unchanged.
         switch (selectedCtrl)
@@ -1703,17 +1675,17 @@ IEnumerator horn()
 
     public void OnPauseControl02Click()
     {
-        if (tiltcontrolstate == InGameNotifier.ToggleButtonStates.Open)
+        if (tiltcontrolstate == ToggleButtonStates.Open)
         {
             TweenScale.Begin(control01.gameObject, 0, Vector3.zero);
             TweenScale.Begin(control02.gameObject, 0, Vector3.one);
-            tiltcontrolstate = InGameNotifier.ToggleButtonStates.Closed;
+            tiltcontrolstate = ToggleButtonStates.Closed;
         }
         else
         {
             TweenScale.Begin(control01.gameObject, 0, Vector3.one);
             TweenScale.Begin(control02.gameObject, 0, Vector3.zero);
-            tiltcontrolstate = InGameNotifier.ToggleButtonStates.Open;
+            tiltcontrolstate = ToggleButtonStates.Open;
         }
         switch (selectedCtrl)
         {
