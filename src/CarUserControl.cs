@@ -19,8 +19,8 @@ public class CarUserControl : MonoBehaviour
     public float Accell { get; set; }
     public bool isAiCar = false;
     private bool isHit = false;
-    private AudioSource[] sound;
-    private AudioSource sounds;
+    private AudioSource[] audioSources;
+    private AudioSource hitSound;
 
  
 
@@ -66,9 +66,9 @@ public class CarUserControl : MonoBehaviour
         }
         
 
-        sound = GetComponents<AudioSource>();
+        audioSources = GetComponents<AudioSource>();
         // The object needs at least two AudioSources; index 1 is the hit sound played by Vibrate.
-        sounds = sound[1];
+        hitSound = audioSources[1];
 
         // Start reads PlayerCarsManager.ins without a null check, so it must already be set.
         envStartPivot = PlayerCarsManager.ins.envStartPivot;
@@ -296,7 +296,7 @@ public class CarUserControl : MonoBehaviour
     public IEnumerator Vibrate()
     {
         // Plays the second AudioSource once and ends after one frame.
-        sounds.Play();
+        hitSound.Play();
         yield return null;
     }
 

@@ -33,11 +33,11 @@ public class MultiPlayer_AiController : MonoBehaviour {
 
 	void Update () {
 		if (PlayerCarsManager.ins.isRaceStarted) {
-			Vector3 dir = transform.position + (Vector3.forward * 1.5f);
+			Vector3 rayOrigin = transform.position + (Vector3.forward * 1.5f);
 			RaycastHit hit;
 			// An obstacle within 10 units ahead stops acceleration and starts one lane change.
 			// Edge lanes only move inward, and middle lanes pick a side at random.
-			if (Physics.Raycast (dir, Vector3.forward, out hit, 10f)) {
+			if (Physics.Raycast (rayOrigin, Vector3.forward, out hit, 10f)) {
 				v = 0;
 				if (switchLane == currentLane && canChangeLane) {
 					if (currentLane == 1) {
@@ -63,7 +63,7 @@ public class MultiPlayer_AiController : MonoBehaviour {
 			} else {
 				v = 1;
 			}
-			Debug.DrawLine (dir, dir + (Vector3.forward * 10), Color.red);
+			Debug.DrawLine (rayOrigin, rayOrigin + (Vector3.forward * 10), Color.red);
 			if (!isFinishedRace) {
 				carControl.setAiInput (h, v);
 			} else {

@@ -73,13 +73,12 @@ public class MyPlayerOverNetwork : MonoBehaviour {
 		{
 			// Receive data from server
 			// This is a remote player: recieve its position to visualize it locally
-			Vector3 t_posit = Vector3.zero;
-			Quaternion t_rotation = Quaternion.identity;
+			Vector3 receivedPos = Vector3.zero;
 
-			stream.Serialize(ref t_posit);
+			stream.Serialize(ref receivedPos);
 			stream.Serialize(ref speed);
 			stream.Serialize(ref gear);
-			latestCorrectPos = t_posit;
+			latestCorrectPos = receivedPos;
 			onUpdatePos = transform.position;
 			fraction = 0;
 			m_LastNetworkDataRecievedTime = info.timestamp;

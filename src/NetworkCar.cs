@@ -63,7 +63,7 @@ public class NetworkCar : Photon.PunBehaviour {
 			stream.SendNext(m_CarInput.Steer);
 			stream.SendNext(m_CarInput.Accell);
 			stream.SendNext(transform.position);
-			stream.SendNext(transform.rotation);;
+			stream.SendNext(transform.rotation);
 
 		}
 		else 
