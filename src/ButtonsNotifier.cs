@@ -238,9 +238,9 @@ public class ButtonsNotifier : MonoBehaviour
 
 		// PlayerPrefs.GetFloat returns 0 when "ReplayOnline" was never set, so only an explicit 1
 		// reopens the multiplayer name flow; ReplayMulti resets it to 0 so the flag is used once.
-		float temp = PlayerPrefs.GetFloat("ReplayOnline");
+		float replayOnline = PlayerPrefs.GetFloat("ReplayOnline");
 
-		if (temp == 1) {
+		if (replayOnline == 1) {
 			Debug.Log ("HIT INSIDE");
 			ReplayMulti ();
 		} else {
@@ -289,7 +289,7 @@ public class ButtonsNotifier : MonoBehaviour
 		// online replay.
 		audio = GetComponents<AudioSource> ();
 		audioS = audio [0];
-		if (temp == 1) {
+		if (replayOnline == 1) {
 		} else {
 			audioS.Play ();
 		}
@@ -2235,19 +2235,19 @@ public class ButtonsNotifier : MonoBehaviour
 		// Car price and colour price are read first; if the car is locked and affordable the car
 		// is bought, otherwise a locked colour of an owned car is bought if affordable, else the
 		// cash screen opens.
-		float temp = float.Parse(Shared.Instance.carLocked[currentCar-1]);
+		float carPrice = float.Parse(Shared.Instance.carLocked[currentCar-1]);
 
 		Shared.Instance.loadCarColor(currentCar.ToString()) ;
 
-		float temp2 = float.Parse(Shared.Instance.carColor[currentColor]);
+		float colorPrice = float.Parse(Shared.Instance.carColor[currentColor]);
 
 		//CarLocked
-		if(float.Parse(Shared.Instance.carLocked[currentCar - 1]) > 0 && PlayerPrefs.GetInt("coins1",5000) >= temp){
+		if(float.Parse(Shared.Instance.carLocked[currentCar - 1]) > 0 && PlayerPrefs.GetInt("coins1",5000) >= carPrice){
 
 			// The car is marked owned and saved before coins are taken.
 			Shared.Instance.carLocked[currentCar - 1] = "0";
 			Shared.Instance.StoreData();
-			PlayerPrefs.SetInt ("coins1",PlayerPrefs.GetInt("coins1",5000) - (int)temp);
+			PlayerPrefs.SetInt ("coins1",PlayerPrefs.GetInt("coins1",5000) - (int)carPrice);
 			cashAmtDifficulty.text = cashAmount.text = cashAmtShop.text = cashAmount.text = cashAmtMode.text = cashAmtShop.text = cashAmtLevel.text = PlayerPrefs.GetInt ("coins1",5000).ToString();
 
 			if(float.Parse(Shared.Instance.carColor[currentColor])>0){
@@ -2270,13 +2270,13 @@ public class ButtonsNotifier : MonoBehaviour
 			carPowerUps();
 
 		}
-		else if(temp == 0 && PlayerPrefs.GetInt ("coins1",5000) >= temp2 && float.Parse(Shared.Instance.carColor[currentColor])>0){
+		else if(carPrice == 0 && PlayerPrefs.GetInt ("coins1",5000) >= colorPrice && float.Parse(Shared.Instance.carColor[currentColor])>0){
 
 			Shared.Instance.carColor[currentColor] = "0";
 
 			Shared.Instance.storeCarColor(currentCar.ToString());
 
-			PlayerPrefs.SetInt ("coins1",PlayerPrefs.GetInt("coins1",5000) - (int)temp2);
+			PlayerPrefs.SetInt ("coins1",PlayerPrefs.GetInt("coins1",5000) - (int)colorPrice);
 
 			cashAmount.text = cashAmtDifficulty.text = cashAmtShop.text = cashAmount.text = cashAmtMode.text = cashAmtShop.text = cashAmtLevel.text = PlayerPrefs.GetInt ("coins1",5000).ToString();
 
@@ -2338,7 +2338,7 @@ public class ButtonsNotifier : MonoBehaviour
 		string storestartday = PlayerPrefs.GetString("PlayDate"); //gets the stored date and time
 		DateTime storeddate = System.Convert.ToDateTime(storestartday);
 
-		int temp =  PlayerPrefs.GetInt ("PrizeDay");
+		int prizeDay =  PlayerPrefs.GetInt ("PrizeDay");
 
 		System.TimeSpan difference = currentDate.Subtract(storeddate);
 
@@ -2355,23 +2355,23 @@ public class ButtonsNotifier : MonoBehaviour
 		// last slot.
 		if (difference.Days == 0) {
 
-			if (temp == 1) {
+			if (prizeDay == 1) {
 				Debug.Log ("Day 1");
 				DayRewards [0].color = new Color (1f, 1f, 1f);
 			}
-			if (temp == 2) {
+			if (prizeDay == 2) {
 				DayRewards [1].color = new Color (1f, 1f, 1f);
 				Debug.Log ("Day 2");
 			}
-			if (temp == 3) {
+			if (prizeDay == 3) {
 				DayRewards [2].color = new Color (1f, 1f, 1f);
 				Debug.Log ("Day 3");
 			}
-			if (temp == 4) {
+			if (prizeDay == 4) {
 				DayRewards [3].color = new Color (1f, 1f, 1f);
 				Debug.Log ("Day 4");
 			}
-			if (temp >= 5) {
+			if (prizeDay >= 5) {
 				DayRewards [4].color = new Color (1f, 1f, 1f);
 				Debug.Log ("Day 5");
 			}
@@ -2381,27 +2381,27 @@ public class ButtonsNotifier : MonoBehaviour
 		// 1000 from day 5 on.
 		if (difference.Days == 1) {
 
-			if (temp == 1) {
+			if (prizeDay == 1) {
 				audioS.PlayOneShot (CashSound, 0.7f);
 					PlayerPrefs.SetInt ("coins1",PlayerPrefs.GetInt("coins1",5000) + 100);
 				cashAmount.text = cashAmtDifficulty.text = cashAmtShop.text = cashAmount.text = cashAmtMode.text = cashAmtShop.text = cashAmtLevel.text = PlayerPrefs.GetInt ("coins1",5000).ToString();
 			}
-			if (temp == 2) {
+			if (prizeDay == 2) {
 				audioS.PlayOneShot (CashSound, 0.7f);
 				PlayerPrefs.SetInt ("coins1",PlayerPrefs.GetInt("coins1",5000) + 200);
 				cashAmount.text = cashAmtDifficulty.text = cashAmtShop.text = cashAmount.text = cashAmtMode.text = cashAmtShop.text = cashAmtLevel.text = PlayerPrefs.GetInt ("coins1",5000).ToString();
 			}
-			if (temp == 3) {
+			if (prizeDay == 3) {
 				audioS.PlayOneShot (CashSound, 0.7f);
 				PlayerPrefs.SetInt ("coins1",PlayerPrefs.GetInt("coins1",5000) + 400);
 				cashAmount.text = cashAmtDifficulty.text = cashAmtShop.text = cashAmount.text = cashAmtMode.text = cashAmtShop.text = cashAmtLevel.text = PlayerPrefs.GetInt ("coins1",5000).ToString();
 			}
-			if (temp == 4) {
+			if (prizeDay == 4) {
 				audioS.PlayOneShot (CashSound, 0.7f);
 				PlayerPrefs.SetInt ("coins1",PlayerPrefs.GetInt("coins1",5000) + 500);
 				cashAmount.text = cashAmtDifficulty.text = cashAmtShop.text = cashAmount.text = cashAmtMode.text = cashAmtShop.text = cashAmtLevel.text = PlayerPrefs.GetInt ("coins1",5000).ToString();
 			}
-			if (temp >= 5) {
+			if (prizeDay >= 5) {
 				audioS.PlayOneShot (CashSound, 0.7f);
 				PlayerPrefs.SetInt ("coins1",PlayerPrefs.GetInt("coins1",5000) + 1000);
 				cashAmount.text = cashAmtDifficulty.text = cashAmtShop.text = cashAmount.text = cashAmtMode.text = cashAmtShop.text = cashAmtLevel.text = PlayerPrefs.GetInt ("coins1",5000).ToString();
